@@ -1,0 +1,4 @@
+namespace Jp.Velrenia.Cloud.CardSyncClient {
+    public partial class CardSyncMethod {
+    }
+}
