@@ -35,6 +35,12 @@ namespace Azukeru
                 HTTP_COMPANY_ID = HTTP_COMPANY_ID_NTTEAST_AZUKERU_OFFICIAL;
                 HTTP_SERVICE_ID = HTTP_SERVICE_ID_NTTEAST_AZUKERU_OFFICIAL;
             }
+
+            // 設定ファイルにサーバURLがあれば、それを使う(API とサムネイルの両方)
+            if (!string.IsNullOrEmpty(Settings.Default.ServerURL))
+            {
+                serverURL = Settings.Default.ServerURL;
+            }
         }
 
         // サービスフラグ
