@@ -15,6 +15,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 {
     public partial class CardSyncMethod
     {
+        /// <summary>
+        /// The session cookies from login that SyncAsync sends.
+        /// </summary>
+        public CookieContainer cookies { get; set; }
 
         /// <summary>
         /// Fetches the full record for one card. A 200 reply yields a Response carrying the
@@ -61,10 +65,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             Match m = reg.Match(multipart);
                             while (m.Success)
                             {
-                                // Groups holds group 0 (the whole match) and then group 1 (the
-                                // capture), so every matched part adds two entries to the list, in
-                                // that order.
-                                foreach (Group g in m.Groups)
+                                // Only group 1 (the capture: the JSON after the Content-Type
+                                // line) is added, not group 0 (the whole match), so every matched
+                                // part adds one entry to the list, in order.
+                                foreach (Group g in new[] { m.Groups[1] })
                                 {
                                     ret.Add(g.Value);
                                 }
@@ -77,118 +81,13 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                         // index below, the List indexer throws ArgumentOutOfRangeException, which
                         // is caught and rethrown further down.
                         var sync_data = DynamicJson.Parse(json[0]);
-                        // DynamicJson returns JSON numbers as double, so the (int) casts here and
-                        // below drop any fractional part. A missing or null member fails at the
-                        // cast instead of becoming zero.
-                        cardAll.SyncData = new SyncDataCard
-                        {
-                            sync_id = sync_data.sync_id,
-                            revision = sync_data.revision,
-                            delete_flag = sync_data.delete_flag,
-                            modify_datetime = sync_data.modify_datetime,
-                            share_flag = sync_data.share_flag,
-                            correct_request = sync_data.correct_request,
-                            correct_status = (int)sync_data.correct_status,
-                            owner_username = sync_data.owner_username
-                        };
+                        cardAll.SyncData = ToSyncDataCard(sync_data);
 
-                        // Both address1 and address2 must be present in this part, because their
-                        // members are read without a check.
                         var card = DynamicJson.Parse(json[1]);
-                        cardAll.Card = new Card
-                        {
-                            fname = card.fname,
-                            lname = card.lname,
-                            fnamer = card.fnamer,
-                            lnamer = card.lnamer,
-                            cname = card.cname,
-                            cnamer = card.cnamer,
-                            nameorder = (int)card.nameorder,
-                            prefix = card.prefix,
-                            assign = card.assign,
-                            title = card.title,
-                            group = card.group,
-                            create_datetime = card.create_datetime,
-                            language = (int)card.language,
-                            creator = card.creator,
-                            address1 = new Address
-                            {
-                                place = card.address1.place,
-                                zip = card.address1.zip,
-                                country = card.address1.country,
-                                address_1 = card.address1.address1,
-                                address_2 = card.address1.address2,
-                                address_3 = card.address1.address3,
-                                address_4 = card.address1.address4,
-                                addressorder = (int)card.address1.addressorder,
-                                tel1 = card.address1.tel1,
-                                tel2 = card.address1.tel2,
-                                tel3 = card.address1.tel3,
-                                tel4 = card.address1.tel4,
-                                fax = card.address1.fax,
-                                email = card.address1.email,
-                                url = card.address1.url,
-                                skype = card.address1.skype
-                            },
-                            address2 = new Address
-                            {
-                                place = card.address2.place,
-                                zip = card.address2.zip,
-                                country = card.address2.country,
-                                address_1 = card.address2.address1,
-                                address_2 = card.address2.address2,
-                                address_3 = card.address2.address3,
-                                address_4 = card.address2.address4,
-                                addressorder = (int)card.address2.addressorder,
-                                tel1 = card.address2.tel1,
-                                tel2 = card.address2.tel2,
-                                tel3 = card.address2.tel3,
-                                tel4 = card.address2.tel4,
-                                fax = card.address2.fax,
-                                email = card.address2.email,
-                                url = card.address2.url,
-                                skype = card.address2.skype
-                            },
-                            have_image1 = card.have_image1,
-                            have_image2 = card.have_image2
-                        };
+                        cardAll.Card = ToCard(card);
 
-                        // rank, imagetype and recside are the only members of this part converted
-                        // to int. The others are assigned as DynamicJson returns them.
                         var ext = DynamicJson.Parse(json[2]);
-                        cardAll.CardExt = new CardExt
-                        {
-                            visitdate = ext.visitdate,
-                            visitplace = ext.visitplace,
-                            visitsubject = ext.visitsubject,
-                            visitremark = ext.visitremark,
-                            visitmemo = ext.visitmemo,
-                            modifydatetime = ext.modifydatetime,
-                            createdatetime = ext.createdatetime,
-                            mark1 = ext.mark1,
-                            mark2 = ext.mark2,
-                            mark3 = ext.mark3,
-                            mark4 = ext.mark4,
-                            mark5 = ext.mark5,
-                            mark6 = ext.mark6,
-                            mark7 = ext.mark7,
-                            mark8 = ext.mark8,
-                            rank = (int)ext.rank,
-                            extmark1 = ext.extmark1,
-                            extmark2 = ext.extmark2,
-                            extmark3 = ext.extmark3,
-                            extmark4 = ext.extmark4,
-                            extmark5 = ext.extmark5,
-                            extmark6 = ext.extmark6,
-                            extmark7 = ext.extmark7,
-                            extmark8 = ext.extmark8,
-                            extmark9 = ext.extmark9,
-                            extmark10 = ext.extmark10,
-                            imagetype = (int)ext.imagetype,
-                            recside = (int)ext.recside,
-                            imagefname1 = ext.imagefname1,
-                            imagefname2 = ext.imagefname2
-                        };
+                        cardAll.CardExt = ToCardExt(ext);
 
                         return new Response
                         {
@@ -218,6 +117,130 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 throw e;
             }
             }
+        }
+
+        /// <summary>
+        /// ToSyncDataCard, ToCard and ToCardExt read the three JSON parts of a cloud card. SyncAsync
+        /// and GetCard share them.
+        /// </summary>
+        private static SyncDataCard ToSyncDataCard(dynamic sync_data)
+        {
+            // DynamicJson returns JSON numbers as double, so the (int) casts here and
+            // below drop any fractional part. A missing or null member fails at the
+            // cast instead of becoming zero.
+            return new SyncDataCard
+            {
+                sync_id = sync_data.sync_id,
+                revision = sync_data.revision,
+                delete_flag = sync_data.delete_flag,
+                modify_datetime = sync_data.modify_datetime,
+                share_flag = sync_data.share_flag,
+                correct_request = sync_data.correct_request,
+                correct_status = (int)sync_data.correct_status,
+                owner_username = sync_data.owner_username
+            };
+        }
+
+        private static Card ToCard(dynamic card)
+        {
+            // Both address1 and address2 must be present in this part, because their
+            // members are read without a check.
+            return new Card
+            {
+                fname = card.fname,
+                lname = card.lname,
+                fnamer = card.fnamer,
+                lnamer = card.lnamer,
+                cname = card.cname,
+                cnamer = card.cnamer,
+                nameorder = (int)card.nameorder,
+                prefix = card.prefix,
+                assign = card.assign,
+                title = card.title,
+                group = card.group,
+                create_datetime = card.create_datetime,
+                language = (int)card.language,
+                creator = card.creator,
+                address1 = new Address
+                {
+                    place = card.address1.place,
+                    zip = card.address1.zip,
+                    country = card.address1.country,
+                    address_1 = card.address1.address1,
+                    address_2 = card.address1.address2,
+                    address_3 = card.address1.address3,
+                    address_4 = card.address1.address4,
+                    addressorder = (int)card.address1.addressorder,
+                    tel1 = card.address1.tel1,
+                    tel2 = card.address1.tel2,
+                    tel3 = card.address1.tel3,
+                    tel4 = card.address1.tel4,
+                    fax = card.address1.fax,
+                    email = card.address1.email,
+                    url = card.address1.url,
+                    skype = card.address1.skype
+                },
+                address2 = new Address
+                {
+                    place = card.address2.place,
+                    zip = card.address2.zip,
+                    country = card.address2.country,
+                    address_1 = card.address2.address1,
+                    address_2 = card.address2.address2,
+                    address_3 = card.address2.address3,
+                    address_4 = card.address2.address4,
+                    addressorder = (int)card.address2.addressorder,
+                    tel1 = card.address2.tel1,
+                    tel2 = card.address2.tel2,
+                    tel3 = card.address2.tel3,
+                    tel4 = card.address2.tel4,
+                    fax = card.address2.fax,
+                    email = card.address2.email,
+                    url = card.address2.url,
+                    skype = card.address2.skype
+                },
+                have_image1 = card.have_image1,
+                have_image2 = card.have_image2
+            };
+        }
+
+        private static CardExt ToCardExt(dynamic ext)
+        {
+            // rank, imagetype and recside are the only members of this part converted
+            // to int. The others are assigned as DynamicJson returns them.
+            return new CardExt
+            {
+                visitdate = ext.visitdate,
+                visitplace = ext.visitplace,
+                visitsubject = ext.visitsubject,
+                visitremark = ext.visitremark,
+                visitmemo = ext.visitmemo,
+                modifydatetime = ext.modifydatetime,
+                createdatetime = ext.createdatetime,
+                mark1 = ext.mark1,
+                mark2 = ext.mark2,
+                mark3 = ext.mark3,
+                mark4 = ext.mark4,
+                mark5 = ext.mark5,
+                mark6 = ext.mark6,
+                mark7 = ext.mark7,
+                mark8 = ext.mark8,
+                rank = (int)ext.rank,
+                extmark1 = ext.extmark1,
+                extmark2 = ext.extmark2,
+                extmark3 = ext.extmark3,
+                extmark4 = ext.extmark4,
+                extmark5 = ext.extmark5,
+                extmark6 = ext.extmark6,
+                extmark7 = ext.extmark7,
+                extmark8 = ext.extmark8,
+                extmark9 = ext.extmark9,
+                extmark10 = ext.extmark10,
+                imagetype = (int)ext.imagetype,
+                recside = (int)ext.recside,
+                imagefname1 = ext.imagefname1,
+                imagefname2 = ext.imagefname2
+            };
         }
     }
 }

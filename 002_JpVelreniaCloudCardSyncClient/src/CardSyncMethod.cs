@@ -14,7 +14,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
     /// Static HTTP and database helpers for card sync. Every call builds its own handler and
     /// client, with a three-minute timeout and the shared proxy settings.
     /// </summary>
-    public class CardSyncMethod
+    public partial class CardSyncMethod
     {
         // HTTP requestの場合にUser-Agentに指定するプロダクト
         static string user_agent = "YMFP_SYNC_CLIENT_Windows/1.0.0";
@@ -422,6 +422,128 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             }
         }
 
+
+        /// <summary>
+        /// Cloud cards: GET service/diff_list/ (GetDiffList with no revision) answers
+        /// {"syncdatalist":[card, ...]}. Each card holds the sync data of SyncAsync's first part
+        /// (sync_id string, revision number, delete_flag bool, modify_datetime string, share_flag
+        /// bool, correct_request bool, correct_status number, owner_username string), delete_ope and
+        /// record_delete (numbers, 0 = live), update_datetime_card and create_datetime_card
+        /// ("yyyy/MM/dd HH:mm:ss" or null), card and ext (SyncAsync's second and third parts) and
+        /// image1/image2 (front/back, base64 JPEG or null).
+        /// </summary>
+        public static async Task<Response> GetCard(System.Net.CookieContainer cookies)
+        {
+            Response response = await GetDiffList(cookies, -1);
+
+            if (response.StatusCode == HttpStatusCode.OK)
+            {
+                var syncDataList = new List<SyncDataCard>();
+                foreach (var item in Codeplex.Data.DynamicJson.Parse(response.Content).syncdatalist)
+                {
+                    SyncDataCard syncData = ToSyncDataCard(item);
+                    syncData.delete_ope = (int)item.delete_ope;
+                    syncData.record_delete = (int)item.record_delete;
+                    syncData.update_datetime_card = ToDateTime(item.update_datetime_card);
+                    syncData.create_datetime_card = ToDateTime(item.create_datetime_card);
+                    syncData.card = ToCard(item.card);
+                    syncData.ext = ToCardExt(item.ext);
+                    syncData.image1 = item.image1;
+                    syncData.image2 = item.image2;
+                    syncDataList.Add(syncData);
+                }
+                response.SyncData = syncDataList;
+            }
+
+            return response;
+        }
+
+        /// <summary>
+        /// Cloud card-detail records: GET service/record_diff_list/ answers
+        /// {"syncdatalist":[record, ...]}. Each record holds sync_id (string), revision (number),
+        /// delete_flag (bool), modify_datetime, owner_username, delete_ope (number, 0 = live),
+        /// update_datetime_card ("yyyy/MM/dd HH:mm:ss" or null), card_sync_id (the card's sync_id),
+        /// record_datetime1 ("yyyy/MM/dd HH:mm:ss"), record_datetime2 ("yyyy/MM/dd"),
+        /// record_subject, record_keyword, record_keywordcolor (number) and record_memo.
+        /// </summary>
+        public static async Task<Response> GetCardRecord(System.Net.CookieContainer cookies)
+        {
+            var uri = new Uri(baseaddress + "service/record_diff_list/");
+
+            using (var handler = new System.Net.Http.HttpClientHandler())
+            using (var client = new System.Net.Http.HttpClient(handler))
+            {
+                client.Timeout = TimeSpan.FromMinutes(3);
+
+                handler.Proxy = System.Net.WebRequest.DefaultWebProxy;
+                handler.Proxy.Credentials = new System.Net.NetworkCredential(CardSyncMethod.proxy_account, CardSyncMethod.proxy_password);
+
+                try
+                {
+                    handler.CookieContainer = cookies;
+
+                    var response = await client.GetAsync(uri);
+                    var content = await response.Content.ReadAsStringAsync();
+
+                    if (response.StatusCode == HttpStatusCode.OK)
+                    {
+                        var syncDataList = new List<SyncDataCardRecord>();
+                        foreach (var item in Codeplex.Data.DynamicJson.Parse(content).syncdatalist)
+                        {
+                            syncDataList.Add(new SyncDataCardRecord
+                            {
+                                sync_id = item.sync_id,
+                                revision = item.revision,
+                                delete_flag = item.delete_flag,
+                                modify_datetime = item.modify_datetime,
+                                owner_username = item.owner_username,
+                                delete_ope = (int)item.delete_ope,
+                                update_datetime_card = ToDateTime(item.update_datetime_card),
+                                card_sync_id = item.card_sync_id,
+                                record_datetime1 = item.record_datetime1,
+                                record_datetime2 = item.record_datetime2,
+                                record_subject = item.record_subject,
+                                record_keyword = item.record_keyword,
+                                record_keywordcolor = item.record_keywordcolor,
+                                record_memo = item.record_memo
+                            });
+                        }
+                        return new Response
+                        {
+                            StatusCode = response.StatusCode,
+                            SyncDataCardRecord = syncDataList
+                        };
+                    }
+                    else
+                    {
+                        return new Response()
+                        {
+                            StatusCode = response.StatusCode
+                        };
+                    }
+                }
+                catch (InvalidOperationException e)
+                {
+                    throw e;
+                }
+                catch (ArgumentOutOfRangeException e)
+                {
+                    throw e;
+                }
+                catch (HttpRequestException e)
+                {
+                    throw e;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A cloud time such as "2024/05/01 10:00:00", or null.
+        /// </summary>
+        private static DateTime? ToDateTime(string value)
+        {
+            return value == null ? (DateTime?)null : DateTime.Parse(value);
+        }
 
         /// <summary>
         /// cloud管理基盤のsync_id個別取得

@@ -227,4 +227,34 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             : base(message)
         { }
     }
+
+    /// <summary>
+    /// 他の同期クライアントが同期中でログインできないときのException
+    /// </summary>
+    public class LoginConflictException : Exception
+    {
+        public LoginConflictException(string message)
+            : base(message)
+        { }
+    }
+
+    /// <summary>
+    /// ログインできないときのException
+    /// </summary>
+    public class LoginFailedException : Exception
+    {
+        public LoginFailedException(string message)
+            : base(message)
+        { }
+    }
+
+    /// <summary>
+    /// クラウド側で登録できるカード数を超えているときのException
+    /// </summary>
+    public class UserLimitCountException : Exception
+    {
+        public UserLimitCountException(string message)
+            : base(message)
+        { }
+    }
 }

@@ -2121,6 +2121,22 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
 
 		//////CardRecord関連メソッド//////
+		/// <summary>
+		/// 同期済みの名刺（SyncTable_Cardに行がある名刺）のカード明細一覧. SyncClient reads the columns by
+		/// ordinal: 0 RecNo, 1 ID, 2 SyncID, 3 ModifiedFlag, 4 CorrectStatus, 5 ConflictFlag,
+		/// 6 RevisionID, 7 LastSyncDatetime (all of the card's sync row), 8 RemoteUrl (not stored, NULL).
+		/// </summary>
+		public static OleDbDataReader GetCardRecordIDList(OleDbConnection con)
+		{
+			OleDbCommand temp_command = new OleDbCommand(
+				"SELECT            RecordTable.RecNo, RecordTable.ID, SyncTable_Card.SyncID, SyncTable_Card.ModifiedFlag, " +
+				"SyncTable_Card.CorrectStatus, SyncTable_Card.ConflictFlag, SyncTable_Card.RevisionID, " +
+				"SyncTable_Card.LastSyncDatetime, NULL AS RemoteUrl " +
+				"FROM              RecordTable INNER JOIN SyncTable_Card ON RecordTable.RecNo = SyncTable_Card.RecNo " +
+				"ORDER BY       RecordTable.ID", con);
+			return temp_command.ExecuteReader();
+		}
+
 		public static CardRecord GetCardRecord(OleDbConnection con, int RecNo, int ID)
 		{
 			CardRecord cardRecord = null;

@@ -27,6 +27,12 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public string User { get; set; }
         public string GroupName { get; set; }
         public string SyncToken { get; set; }
+        /// <summary>
+        /// The last card (LastSyncInformation Id 1) and card-detail (Id 2) revisions; null when
+        /// none is stored.
+        /// </summary>
+        public double? CardRevision { get; set; }
+        public double? CardRecordRevision { get; set; }
     }
 
     public class UserStatus
@@ -126,6 +132,17 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public Boolean  ConflictFlag        { get; set; }
         public Boolean  ServerDeleteFlag    { get; set; }
         public Boolean  SyncModifiedFlag    { get; set; }
+
+        /// <summary>
+        /// The names SyncClient uses; each one is the property above without "Card".
+        /// </summary>
+        public DateTime? LastSyncDatetimeCard { get => LastSyncDatetime; set => LastSyncDatetime = value; }
+        public Boolean  ModifiedFlagCard    { get => ModifiedFlag; set => ModifiedFlag = value; }
+        public Int32    CorrectStatusCard   { get => CorrectStatus; set => CorrectStatus = value; }
+        public Boolean  ConflictFlagCard    { get => ConflictFlag; set => ConflictFlag = value; }
+        public Boolean  ServerDeleteFlagCard { get => ServerDeleteFlag; set => ServerDeleteFlag = value; }
+        /// <summary>The remote-operation URL (not stored).</summary>
+        public string   RemoteUrl           { get; set; }
     }
 
     /// <summary>同期テーブル構造体（カード情報）</summary>
@@ -150,6 +167,17 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public Boolean  ConflictFlag     { get; set; }
         public Boolean  ServerDeleteFlag { get; set; }
         public Boolean  SyncModifiedFlag { get; set; }
+
+        /// <summary>
+        /// The names SyncClient uses; each one is the property above without "Card".
+        /// </summary>
+        public DateTime? LastSyncDatetimeCard { get => LastSyncDatetime; set => LastSyncDatetime = value; }
+        public Boolean  ModifiedFlagCard { get => ModifiedFlag; set => ModifiedFlag = value; }
+        public Boolean  ConflictFlagCard { get => ConflictFlag; set => ConflictFlag = value; }
+        public Boolean  SyncModifiedFlagCard { get => SyncModifiedFlag; set => SyncModifiedFlag = value; }
+        /// <summary>The card's consistency check and remote-operation URL, read with the record (not stored).</summary>
+        public Boolean  CorrectStatusCard { get; set; }
+        public string   RemoteUrl        { get; set; }
     }
     #endregion
 }

@@ -320,7 +320,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     }
 
                     // Cloud.igroupXXX_card.id(syncData.sync_id) < Card.ID(SyncTable_Card.RecNo)のカード登録時にPKの重複が発生する  
-                    if (MainDBConnectionMethod.GetCardAll(con, syncData.sync_id) == null)
+                    if (MainDBConnectionMethod.GetCardAll(con, Convert.ToInt32(syncData.sync_id)) == null)
                     {
                         SyncDBConnectionMethod.DeleteSyncTableCard(con, syncData.sync_id);
                     }
@@ -335,13 +335,13 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                     SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                     newSyncTable_Card.RecNo = recNo;
-                    newSyncTable_Card.SyncID = (int)syncData.sync_id;
+                    newSyncTable_Card.SyncID = syncData.sync_id;
                     newSyncTable_Card.LastSyncDatetimeCard = null;
                     newSyncTable_Card.ModifiedFlagCard = false;
                     newSyncTable_Card.CorrectStatusCard = 1;
                     newSyncTable_Card.ConflictFlagCard = false;
                     newSyncTable_Card.ServerDeleteFlagCard = false;
-                    newSyncTable_Card.RevisionID = (int)syncData.revision;
+                    newSyncTable_Card.RevisionID = ((long)syncData.revision).ToString();
                     newSyncTable_Card.RemoteUrl = null;
 
                     SyncDBConnectionMethod.RegisterSyncTable_Card(con, newSyncTable_Card);
@@ -372,13 +372,13 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                             SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                             newSyncTable_Card.RecNo = recNo;
-                            newSyncTable_Card.SyncID = (int)syncData.sync_id;
+                            newSyncTable_Card.SyncID = syncData.sync_id;
                             newSyncTable_Card.LastSyncDatetimeCard = null;
                             newSyncTable_Card.ModifiedFlagCard = false;
                             newSyncTable_Card.CorrectStatusCard = 1;
                             newSyncTable_Card.ConflictFlagCard = false;
                             newSyncTable_Card.ServerDeleteFlagCard = false;
-                            newSyncTable_Card.RevisionID = (int)syncData.revision;
+                            newSyncTable_Card.RevisionID = ((long)syncData.revision).ToString();
                             newSyncTable_Card.RemoteUrl = null;
 
                             SyncDBConnectionMethod.RegisterSyncTable_Card(con, newSyncTable_Card);
@@ -477,16 +477,16 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     SyncTable_Record.RecNo = dataReader.GetInt32(0);                                                    // カードID
                     SyncTable_Record.ID = dataReader.GetInt32(1);                                                       // カード明細ID
 
-                    SyncTable_Record.SyncID = dataReader.GetInt32(2);                                                   // クラウドカードID
-                    SyncTable_Record.ModifiedFlagCard = Convert.ToBoolean(dataReader.GetInt32(3));                      // カードデータの更新フラグ
+                    SyncTable_Record.SyncID = dataReader.GetString(2);                                                  // クラウドカードID
+                    SyncTable_Record.ModifiedFlagCard = dataReader.GetBoolean(3);                                       // カードデータの更新フラグ
                     SyncTable_Record.CorrectStatusCard = Convert.ToBoolean(dataReader.GetInt32(4));                     // カードデータの整合性確認
-                    SyncTable_Record.ConflictFlagCard = Convert.ToBoolean(dataReader.GetInt32(5));                      // カードデータの競合検知
+                    SyncTable_Record.ConflictFlagCard = dataReader.GetBoolean(5);                                       // カードデータの競合検知
 
-                    SyncTable_Record.RevisionID = dataReader.IsDBNull(6) ? (int?)null : dataReader.GetInt32(6);         // サーバーのRevID
+                    SyncTable_Record.RevisionID = dataReader.IsDBNull(6) ? null : dataReader.GetString(6);              // サーバーのRevID
                     SyncTable_Record.LastSyncDatetimeCard = dataReader.IsDBNull(7) ? (DateTime?)null : dataReader.GetDateTime(7);                     // カードデータの最終同期日時（MDB）
 
                     // A null remote URL is read as "0".
-                    SyncTable_Record.RemoteUrl = dataReader.IsDBNull(8) ? "0" : dataReader.GetString(8);                 // 遠隔操作用URL
+                    SyncTable_Record.RemoteUrl = dataReader.IsDBNull(8) ? "0" : dataReader.GetString(8);                // 遠隔操作用URL
 
                     // 処理NO
                     SyncTable_Record.LastSyncDatetimeCard = null;
@@ -547,14 +547,14 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                                     SyncTable_Record syncTable_Record = new SyncTable_Record();
                                     syncTable_Record.RecNo = SyncTable_Record.RecNo;
-                                    syncTable_Record.SyncID = (int)recordSyncData.sync_id;
+                                    syncTable_Record.SyncID = recordSyncData.sync_id;
                                     // These casts throw when the cloud value is null. The inner
                                     // catch then skips just this detail record.
                                     syncTable_Record.LastSyncDatetimeCard = (DateTime)recordSyncData.update_datetime_card;
                                     syncTable_Record.ModifiedFlagCard = false;
                                     syncTable_Record.CorrectStatusCard = true;
                                     syncTable_Record.ConflictFlagCard = false;
-                                    syncTable_Record.RevisionID = (int)recordSyncData.revision;
+                                    syncTable_Record.RevisionID = ((long)recordSyncData.revision).ToString();
                                     syncTable_Record.RemoteUrl = null;
 
                                     // The ID returned by RegisterCardRecord links the new sync row

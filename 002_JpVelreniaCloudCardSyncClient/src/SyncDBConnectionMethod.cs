@@ -262,6 +262,18 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
             dataReader.Close();
 
+            // The last card (Id 1) and card-detail (Id 2) revisions; a NULL or missing one gives null.
+            Func<int, double?> getRevision = (id) =>
+            {
+                OleDbCommand revision_com = new OleDbCommand(
+                    "SELECT            LastRevision FROM              LastSyncInformation WHERE             (Id = ?)", oc);
+                revision_com.Parameters.AddWithValue("@Id", id);
+                double revision;
+                return double.TryParse(Convert.ToString(revision_com.ExecuteScalar()), out revision) ? revision : (double?)null;
+            };
+            result.CardRevision = getRevision(1);
+            result.CardRecordRevision = getRevision(2);
+
             return result;
         }
 
@@ -310,6 +322,37 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                 com2.ExecuteNonQuery();
             }
+        }
+
+        /// <summary>
+        /// 保存済みの契約状況の取得（RegistSyncInformationで登録した値）
+        /// </summary>
+        public static UserStatus GetCloudUserInfo(OleDbConnection oc)
+        {
+            UserStatus result = new UserStatus();
+
+            // Filled into a table so that Convert.ToDouble takes any numeric column type.
+            System.Data.DataTable table = new System.Data.DataTable();
+            new OleDbDataAdapter(
+                "SELECT            MaxCount, Share, AddMobile, Correct, UseCount, UseShare, UseCorrect " +
+                "FROM              SyncInformation " +
+                "WHERE             (Id = 1)", oc).Fill(table);
+
+            // A NULL column (nothing registered yet) stays 0.
+            Func<System.Data.DataRow, string, double> getDouble = (row, x) => row.IsNull(x) ? 0 : Convert.ToDouble(row[x]);
+
+            foreach (System.Data.DataRow row in table.Rows)
+            {
+                result.max_count = getDouble(row, "MaxCount");
+                result.share_service = getDouble(row, "Share");
+                result.addmobile_service = getDouble(row, "AddMobile");
+                result.correct_service = getDouble(row, "Correct");
+                result.use_count = getDouble(row, "UseCount");
+                result.use_share = getDouble(row, "UseShare");
+                result.use_correct_service = getDouble(row, "UseCorrect");
+            }
+
+            return result;
         }
 
         //2016/02/28追加

@@ -1,5 +1,8 @@
+using System;
+using System.Data.OleDb;
 using System.Runtime.Serialization.Json;
 using System.IO;
+using System.Xml.Serialization;
 
 namespace Jp.Velrenia.Cloud.CardSyncClient
 {
@@ -11,7 +14,12 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public SyncDataCard SyncData { get; set; }
         public Card Card { get; set; }
         public CardExt CardExt { get; set; }
+        public Card card { get { return Card; } }
 
+        /// <summary>
+        /// Not part of the uploaded XML: XmlSerializer cannot write its MemoryStreams.
+        /// </summary>
+        [XmlIgnore]
         public CardImage cardImage { get; set; }
 
         /// <summary>
@@ -20,6 +28,21 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public CardAll()
         {
             cardImage = new CardImage();
+        }
+
+        /// <summary>
+        /// Builds the card from one cloud card of CardSyncMethod.GetCard, which carries the card,
+        /// its extension fields and its images (base64 JPEG, or null when the side has none).
+        /// Nothing is read from or written to the database, and imagePath is not needed here:
+        /// RegisterCardImage saves the images.
+        /// </summary>
+        public CardAll(SyncDataCard syncData, string imagePath, OleDbConnection con) : this()
+        {
+            SyncData = syncData;
+            Card = syncData.card;
+            CardExt = syncData.ext;
+            cardImage.JpgFore = syncData.image1 == null ? null : new MemoryStream(Convert.FromBase64String(syncData.image1));
+            cardImage.JpgBack = syncData.image2 == null ? null : new MemoryStream(Convert.FromBase64String(syncData.image2));
         }
     }
 
@@ -68,6 +91,20 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// Nullable, unlike correct_request, so an unset value stays distinct from false.
         /// </summary>
         public bool? user_correct { get; set; }
+        /// <summary>
+        /// 0 for a live card; any other value marks a deletion on the cloud.
+        /// </summary>
+        public int delete_ope { get; set; }
+        public int record_delete { get; set; }
+        public DateTime? update_datetime_card { get; set; }
+        public DateTime? create_datetime_card { get; set; }
+        /// <summary>
+        /// The card content that CardSyncMethod.GetCard receives with the sync data; null elsewhere.
+        /// </summary>
+        public Card card { get; set; }
+        public CardExt ext { get; set; }
+        public string image1 { get; set; }
+        public string image2 { get; set; }
     }
     public class SyncDataCardRecord
     {
@@ -77,6 +114,18 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public string modify_datetime { get; set; }
         public bool share_flag { get; set; }
         public string owner_username { get; set; }
+        /// <summary>
+        /// 0 for a live record; any other value marks a deletion on the cloud.
+        /// </summary>
+        public int delete_ope { get; set; }
+        public DateTime? update_datetime_card { get; set; }
+        public string card_sync_id { get; set; }
+        public string record_datetime1 { get; set; }
+        public string record_datetime2 { get; set; }
+        public string record_subject { get; set; }
+        public string record_keyword { get; set; }
+        public double record_keywordcolor { get; set; }
+        public string record_memo { get; set; }
     }
 
     /// <summary>
@@ -106,6 +155,34 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public Address address2 { get; set; }
         public bool have_image1 { get; set; }
         public bool have_image2 { get; set; }
+        /// <summary>
+        /// M_CARD_INFO.CARDINFOID of the card, without braces.
+        /// </summary>
+        public string cardinfoid_for_sync { get; set; }
+    }
+
+    /// <summary>
+    /// One address of a card: address1 is the front (AddressTable PageNo 1), address2 the back
+    /// (PageNo 2).
+    /// </summary>
+    public class Address
+    {
+        public string place { get; set; }
+        public string zip { get; set; }
+        public string country { get; set; }
+        public string address_1 { get; set; }
+        public string address_2 { get; set; }
+        public string address_3 { get; set; }
+        public string address_4 { get; set; }
+        public int addressorder { get; set; }
+        public string tel1 { get; set; }
+        public string tel2 { get; set; }
+        public string tel3 { get; set; }
+        public string tel4 { get; set; }
+        public string fax { get; set; }
+        public string email { get; set; }
+        public string url { get; set; }
+        public string skype { get; set; }
     }
 
     /// <summary>
@@ -158,5 +235,24 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public string record_keyword { get; set; }
         public double record_keywordcolor { get; set; }
         public string record_memo { get; set; }
+
+        public CardRecord()
+        {
+        }
+
+        /// <summary>
+        /// Copies a cloud card-detail record of CardSyncMethod.GetCardRecord.
+        /// </summary>
+        public CardRecord(SyncDataCardRecord syncData)
+        {
+            sync_id = syncData.sync_id;
+            card_sync_id = syncData.card_sync_id;
+            record_datetime1 = syncData.record_datetime1;
+            record_datetime2 = syncData.record_datetime2;
+            record_subject = syncData.record_subject;
+            record_keyword = syncData.record_keyword;
+            record_keywordcolor = syncData.record_keywordcolor;
+            record_memo = syncData.record_memo;
+        }
     }
 }

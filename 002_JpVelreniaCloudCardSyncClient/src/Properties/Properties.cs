@@ -1,0 +1,5 @@
+// The project's Properties namespace (designer resources and settings), which SyncClient.2.cs
+// names in a using directive. Nothing in it is used, so it holds no class.
+namespace Jp.Velrenia.Cloud.CardSyncClient.Properties
+{
+}
