@@ -176,7 +176,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         public async Task<int> AsyncClient(CookieContainer cookies, ProgressBar progressBar1, ProgressBar progressBar2, Label label1, Label label2)
         {
-            Response responseGetUserInfo = await CardSyncMethod.GetUserInfo(cookies);
+            Response responseGetUserInfo = await CardSyncMethod.UserStatus(cookies);
             // The cloud status is stored locally before the limit check, so the stored usage is
             // current even when the limit exception is thrown.
             SyncDBConnectionMethod.RegistSyncInformation(con, responseGetUserInfo.UserStatus);
@@ -286,7 +286,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
             // User info is fetched again so the stored usage counts reflect what the download
             // added.
-            Response responseGetUserInfo_Last = await CardSyncMethod.GetUserInfo(cookies);
+            Response responseGetUserInfo_Last = await CardSyncMethod.UserStatus(cookies);
             SyncDBConnectionMethod.RegistSyncInformation(con, responseGetUserInfo_Last.UserStatus);
             UserStatus = responseGetUserInfo_Last.UserStatus;
 
@@ -336,7 +336,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                     newSyncTable_Card.RecNo = recNo;
                     newSyncTable_Card.SyncID = syncData.sync_id;
-                    newSyncTable_Card.LastSyncDatetimeCard = null;
+                    newSyncTable_Card.LastSyncDatetimeCard = newSyncTable_Card.LastModified = DateTime.Now;
                     newSyncTable_Card.ModifiedFlagCard = false;
                     newSyncTable_Card.CorrectStatusCard = 1;
                     newSyncTable_Card.ConflictFlagCard = false;
@@ -373,7 +373,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                             newSyncTable_Card.RecNo = recNo;
                             newSyncTable_Card.SyncID = syncData.sync_id;
-                            newSyncTable_Card.LastSyncDatetimeCard = null;
+                            newSyncTable_Card.LastSyncDatetimeCard = newSyncTable_Card.LastModified = DateTime.Now;
                             newSyncTable_Card.ModifiedFlagCard = false;
                             newSyncTable_Card.CorrectStatusCard = 1;
                             newSyncTable_Card.ConflictFlagCard = false;
@@ -507,6 +507,12 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                     foreach (SyncDataCardRecord recordSyncData in responseGetCardRecord.SyncDataCardRecord)
                     {
+                        // A cloud detail belongs under the card whose cloud id it names.
+                        if (recordSyncData.card_sync_id != SyncTable_Record.SyncID)
+                        {
+                            continue;
+                        }
+
                         // たまに開けないUD_cardがあるのでTryで囲う
                         try
                         {
@@ -541,7 +547,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                                     // 新規登録
                                     CardRecord cardRecord = new CardRecord(recordSyncData);
-                                    int id = MainDBConnectionMethod.RegisterCardRecord(con, cardRecord, SyncTable_Record.ID);
+                                    int id = MainDBConnectionMethod.RegisterCardRecord(con, cardRecord, SyncTable_Record.RecNo);
 
                                     SyncDBConnectionMethod.UpdateSyncTableCardRecord(con, recordSyncData, SyncTable_Record.RecNo, SyncTable_Record.ID);
 
@@ -550,7 +556,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                     syncTable_Record.SyncID = recordSyncData.sync_id;
                                     // These casts throw when the cloud value is null. The inner
                                     // catch then skips just this detail record.
-                                    syncTable_Record.LastSyncDatetimeCard = (DateTime)recordSyncData.update_datetime_card;
+                                    syncTable_Record.LastSyncDatetimeCard = syncTable_Record.LastModified = (DateTime)recordSyncData.update_datetime_card;
                                     syncTable_Record.ModifiedFlagCard = false;
                                     syncTable_Record.CorrectStatusCard = true;
                                     syncTable_Record.ConflictFlagCard = false;
