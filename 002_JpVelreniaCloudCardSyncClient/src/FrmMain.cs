@@ -43,17 +43,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 cookies = await syncClient.ReconnectAsyncClient();
                 await syncClient.AsyncClient(cookies, progressBar1, progressBar2, label1, label2);
             }
-            catch (LoginConflictException ex)
+            catch (Exception ex) when (ex is LoginConflictException || ex is LoginFailedException || ex is UserLimitCountException)
             {
                 message = ex.Message;
-            }
-            catch (LoginFailedException ex)
-            {
-                message = ex.Message;
-            }
-            catch (UserLimitCountException ex)
-            {
-                message = ex.Message;
+                MessageBox.Show(this, message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             if (cookies != null)
@@ -97,7 +90,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             this.label1.AutoEllipsis = true;
             this.label1.Location = new System.Drawing.Point(12, 9);
             this.label1.Name = "label1";
-            this.label1.Size = new System.Drawing.Size(360, 12);
+            this.label1.Size = new System.Drawing.Size(360, 16);
             // 
             // progressBar1
             // 
@@ -110,7 +103,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             this.label2.AutoEllipsis = true;
             this.label2.Location = new System.Drawing.Point(12, 55);
             this.label2.Name = "label2";
-            this.label2.Size = new System.Drawing.Size(360, 12);
+            this.label2.Size = new System.Drawing.Size(360, 16);
             // 
             // progressBar2
             // 
