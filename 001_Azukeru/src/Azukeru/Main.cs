@@ -1023,19 +1023,13 @@ namespace Azukeru
                     return;
                 }
 
-                for (int i = 0; i < stackFileName.Count; i++)
+                // Pops one entry a pass until the clicked name is on top (with duplicate names the
+                // nearest one wins).
+                while (((LinkLabel)sender).Text != stackFileName.Peek())
                 {
-                    // Each pass pops one entry while the top name differs from the clicked text.
-                    if (((LinkLabel)sender).Text != stackFileName.Peek())
-                    {
-                        stackFileID.Pop();
-                        stackFileName.Pop();
-                        stackFilePath.Pop();
-                    }
-                    else
-                    {
-                        break;
-                    }
+                    stackFileID.Pop();
+                    stackFileName.Pop();
+                    stackFilePath.Pop();
                 }
 
                 logWriter.AddLog(String.Format("filePath: {0}", stackFilePath.Peek()));
