@@ -130,7 +130,7 @@ namespace Azukeru
             this.progressLabel.AutoEllipsis = true;
             this.progressLabel.Location = new System.Drawing.Point(12, 44);
             this.progressLabel.Name = "progressLabel";
-            this.progressLabel.Size = new System.Drawing.Size(360, 12);
+            this.progressLabel.Size = new System.Drawing.Size(360, 16);
             this.progressLabel.Text = "転送しています...";
             // 
             // cancelButton
@@ -145,7 +145,6 @@ namespace Azukeru
             // Transfer
             // 
             this.ClientSize = new System.Drawing.Size(384, 101);
-            this.ControlBox = false;
             this.Controls.Add(this.progressBar);
             this.Controls.Add(this.progressLabel);
             this.Controls.Add(this.cancelButton);
