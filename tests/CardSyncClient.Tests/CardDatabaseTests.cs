@@ -14,7 +14,7 @@ namespace CardSyncClient.Tests
     {
         // A new database from the schema, opened the way the program joins it: SyncClient builds the
         // connection from the database path, and its caller opens it.
-        private static SyncClient OpenDatabase()
+        internal static SyncClient OpenDatabase()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
             using (var sqlite = new SqliteConnection("Data Source=" + path))
