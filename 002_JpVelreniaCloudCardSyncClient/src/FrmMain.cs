@@ -37,13 +37,13 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             string message = "同期が完了しました。";
             CookieContainer cookies = null;
 
-            syncClient.con.Open();
             try
             {
+                syncClient.con.Open();
                 cookies = await syncClient.ReconnectAsyncClient();
                 await syncClient.AsyncClient(cookies, progressBar1, progressBar2, label1, label2);
             }
-            catch (Exception ex) when (ex is LoginConflictException || ex is LoginFailedException || ex is UserLimitCountException)
+            catch (Exception ex)
             {
                 message = ex.Message;
                 MessageBox.Show(this, message, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
