@@ -1261,7 +1261,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 		}
 
 		/// <summary>
-		/// Writes the front and back images under image_path\Fore and image_path\Back. It may
+		/// Writes the front and back images into the folders Fore and Back under image_path. It may
 		/// rename or clear imagefname1/2 on cardAll.CardExt and returns that same CardExt. Any
 		/// failure is logged and rethrown as SkipException.
 		/// </summary>
@@ -1303,7 +1303,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						Image img = Image.FromStream(cardAll.cardImage.JpgFore);
 						// This branch builds the path directly instead of going through
 						// GetImageFilePath, because the name is generated from the clock.
-						img.Save(image_path + "\\Fore\\" + cardAll.CardExt.imagefname1);
+						img.Save(Path.Combine(image_path, "Fore", cardAll.CardExt.imagefname1));
 					}
 
 				}
@@ -1333,7 +1333,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					{
 						cardAll.CardExt.imagefname2 = DateTime.Now.ToString("yyyyMMddHHmmssff");
 						Image img = Image.FromStream(cardAll.cardImage.JpgBack);
-						img.Save(image_path + "\\Back\\" + cardAll.CardExt.imagefname2);
+						img.Save(Path.Combine(image_path, "Back", cardAll.CardExt.imagefname2));
 					}
 				}
 			}
@@ -1352,8 +1352,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 			// Both paths go through GetFullPath so that ".." segments are resolved before the
 			// prefix test. The trailing separator on baseDir stops a sibling folder such as
 			// "Fore2" from matching "Fore".
-			string baseDir = Path.GetFullPath(image_path + "\\" + subFolder + "\\");
-			string fullPath = Path.GetFullPath(image_path + "\\" + subFolder + "\\" + fileName);
+			string baseDir = Path.GetFullPath(Path.Combine(image_path, subFolder) + Path.DirectorySeparatorChar);
+			string fullPath = Path.GetFullPath(Path.Combine(image_path, subFolder, fileName));
 			// A name that resolves outside the folder throws, for example "..\\x". So does a name
 			// that resolves to the folder itself, such as "" or ".". The caller's catch turns this
 			// into a SkipException.
@@ -1624,11 +1624,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 		public static string GetImagePath(string DB_path)
 		{
 			string Dir_Path = "";
-			List<string> temp_string = DB_path.Split('\\').ToList<string>();
+			List<string> temp_string = DB_path.Split('\\', Path.DirectorySeparatorChar).ToList<string>();
 			for (int i = 0; i < temp_string.Count - 1; i++)
 			{
 				if (i != temp_string.Count - 1)
-					Dir_Path += temp_string[i] + '\\';
+					Dir_Path += temp_string[i] + Path.DirectorySeparatorChar;
 			}
 			return Dir_Path;
 		}
