@@ -16,7 +16,11 @@ namespace CardSyncClient.Tests
         // connection from the database path, and its caller opens it.
         internal static SyncClient OpenDatabase()
         {
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".db");
+            // In a folder of its own with Fore and Back, where the card program keeps the card images.
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(Path.Combine(folder, "Fore"));
+            Directory.CreateDirectory(Path.Combine(folder, "Back"));
+            string path = Path.Combine(folder, "cards.db");
             using (var sqlite = new SqliteConnection("Data Source=" + path))
             using (var command = sqlite.CreateCommand())
             {

@@ -1,9 +1,12 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Jp.Velrenia.Cloud.CardSyncClient;
@@ -156,6 +159,88 @@ namespace CardSyncClient.Tests
             Assert.Equal(4L, Sql(client, "SELECT COUNT(*) FROM RecordTable"));
             Assert.Equal("102", Sql(client, "SELECT SyncTable_Card.SyncID FROM (SyncTable_Record INNER JOIN RecordTable ON SyncTable_Record.ID = RecordTable.ID) INNER JOIN SyncTable_Card ON RecordTable.RecNo = SyncTable_Card.RecNo WHERE SyncTable_Record.SyncID = '502'"));
             Assert.Equal("見積の依頼を受けた", Sql(client, "SELECT [Memo] FROM RecordTable INNER JOIN SyncTable_Record ON RecordTable.ID = SyncTable_Record.ID WHERE SyncID = '501'"));
+        }
+
+        [Fact]
+        public async Task CloudCardImagesLandInForeAndBackBesideTheDatabase()
+        {
+            SyncClient client = NewClient("taro@example.com", "", "taro-token");
+            JObject data = JObject.Parse(File.ReadAllText(Server.DataFile));
+            data["cards"][0]["image2"] = data["cards"][0]["image1"];
+            data["cards"][0]["ext"]["imagefname2"] = "2024050110000001";
+            File.WriteAllText(Server.DataFile, data.ToString());
+
+            await Sync(client);
+
+            string folder = Path.GetDirectoryName(client.DB_path);
+            Assert.Equal("2024050110000000", Sql(client, "SELECT IMAGE1_DATA FROM CardTable INNER JOIN SyncTable_Card ON CardTable.RecNo = SyncTable_Card.RecNo WHERE SyncID = '101'"));
+            Assert.Equal("2024050110000001", Sql(client, "SELECT IMAGE2_DATA FROM CardTable INNER JOIN SyncTable_Card ON CardTable.RecNo = SyncTable_Card.RecNo WHERE SyncID = '101'"));
+            using (Image front = Image.FromFile(Path.Combine(folder, "Fore", "2024050110000000")))
+            using (Image back = Image.FromFile(Path.Combine(folder, "Back", "2024050110000001")))
+            {
+                Assert.Equal(ImageFormat.Jpeg, front.RawFormat);
+                Assert.Equal(new Size(91, 55), back.Size);
+            }
+        }
+
+        // The start as the program runs it (FrmMain on its own message loop) with nothing listening at the base
+        // address: the failure's message box comes (answered here with OK), then the window closes by itself.
+        [Fact]
+        public void AtAClosedPortTheFailureIsShownAndTheWindowClosesByItself()
+        {
+            string database = NewClient("taro@example.com", "", "taro-token").DB_path;
+            string shown = null;
+            Thread start = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new FormThreadContext());
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 200 };
+                answer.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms)
+                    {
+                        if (!(box is FrmMain))
+                        {
+                            shown = box.Text;
+                            box.Close();
+                            break;
+                        }
+                    }
+                };
+                answer.Start();
+                Application.Run(new FrmMain(database, ""));
+            });
+            start.SetApartmentState(ApartmentState.STA);
+
+            Server.Stop();
+            try
+            {
+                start.Start();
+                Assert.True(start.Join(TimeSpan.FromSeconds(60)));
+            }
+            finally
+            {
+                Server.Start();
+            }
+
+            // Mono's message box gives its message as its Text: here the failed connection's own message.
+            Assert.Equal("Connection refused", shown);
+        }
+
+        // Mono's WindowsFormsSynchronizationContext posts to the thread that first used it, here another test's; this
+        // one posts to the thread that makes it, as Application.Run's context does in the program.
+        private sealed class FormThreadContext : SynchronizationContext
+        {
+            private readonly Control control = new Control();
+
+            public FormThreadContext()
+            {
+                this.control.CreateControl();
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                this.control.BeginInvoke(d, state);
+            }
         }
 
         [Fact]
