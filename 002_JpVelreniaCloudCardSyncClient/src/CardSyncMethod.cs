@@ -363,10 +363,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         /// <param name="cookies">認証Cookie</param>
         /// <param name="revision_num">指定なしの場合-1</param>
+        /// <param name="list">差分一覧の種類（カード明細は record_diff_list）</param>
         /// <returns>新規作成及び更新差分一覧</returns>
-        public static async Task<Response> GetDiffList(System.Net.CookieContainer cookies, long revision_num)
+        public static async Task<Response> GetDiffList(System.Net.CookieContainer cookies, long revision_num, string list = "diff_list")
         {
-            var uri = new Uri(baseaddress + "service/diff_list/");
+            var uri = new Uri(baseaddress + "service/" + list + "/");
 
             using (var handler = new System.Net.Http.HttpClientHandler())
             using (var client = new System.Net.Http.HttpClient(handler))
@@ -381,7 +382,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     // -1 means no filter, so the bare URL is used. Any other value is sent as
                     // updated_at and must fit in an int, or Convert.ToInt32 throws
                     // OverflowException.
-                    uri = new Uri(baseaddress + "service/diff_list/?updated_at=" + Convert.ToInt32(revision_num));
+                    uri = new Uri(baseaddress + "service/" + list + "/?updated_at=" + Convert.ToInt32(revision_num));
                 }
 
                 try
@@ -459,7 +460,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         }
 
         /// <summary>
-        /// Cloud card-detail records: GET service/record_diff_list/ answers
+        /// Cloud card-detail records: GET service/record_diff_list/ (GetDiffList with no revision) answers
         /// {"syncdatalist":[record, ...]}. Each record holds sync_id (string), revision (number),
         /// delete_flag (bool), modify_datetime, owner_username, delete_ope (number, 0 = live),
         /// update_datetime_card ("yyyy/MM/dd HH:mm:ss" or null), card_sync_id (the card's sync_id),
@@ -468,73 +469,35 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         public static async Task<Response> GetCardRecord(System.Net.CookieContainer cookies)
         {
-            var uri = new Uri(baseaddress + "service/record_diff_list/");
+            Response response = await GetDiffList(cookies, -1, "record_diff_list");
 
-            using (var handler = new System.Net.Http.HttpClientHandler())
-            using (var client = new System.Net.Http.HttpClient(handler))
+            if (response.StatusCode == HttpStatusCode.OK)
             {
-                client.Timeout = TimeSpan.FromMinutes(3);
-
-                handler.Proxy = System.Net.WebRequest.DefaultWebProxy;
-                handler.Proxy.Credentials = new System.Net.NetworkCredential(CardSyncMethod.proxy_account, CardSyncMethod.proxy_password);
-
-                try
+                var syncDataList = new List<SyncDataCardRecord>();
+                foreach (var item in Codeplex.Data.DynamicJson.Parse(response.Content).syncdatalist)
                 {
-                    handler.CookieContainer = cookies;
-
-                    var response = await client.GetAsync(uri);
-                    var content = await response.Content.ReadAsStringAsync();
-
-                    if (response.StatusCode == HttpStatusCode.OK)
+                    syncDataList.Add(new SyncDataCardRecord
                     {
-                        var syncDataList = new List<SyncDataCardRecord>();
-                        foreach (var item in Codeplex.Data.DynamicJson.Parse(content).syncdatalist)
-                        {
-                            syncDataList.Add(new SyncDataCardRecord
-                            {
-                                sync_id = item.sync_id,
-                                revision = item.revision,
-                                delete_flag = item.delete_flag,
-                                modify_datetime = item.modify_datetime,
-                                owner_username = item.owner_username,
-                                delete_ope = (int)item.delete_ope,
-                                update_datetime_card = ToDateTime(item.update_datetime_card),
-                                card_sync_id = item.card_sync_id,
-                                record_datetime1 = item.record_datetime1,
-                                record_datetime2 = item.record_datetime2,
-                                record_subject = item.record_subject,
-                                record_keyword = item.record_keyword,
-                                record_keywordcolor = item.record_keywordcolor,
-                                record_memo = item.record_memo
-                            });
-                        }
-                        return new Response
-                        {
-                            StatusCode = response.StatusCode,
-                            SyncDataCardRecord = syncDataList
-                        };
-                    }
-                    else
-                    {
-                        return new Response()
-                        {
-                            StatusCode = response.StatusCode
-                        };
-                    }
+                        sync_id = item.sync_id,
+                        revision = item.revision,
+                        delete_flag = item.delete_flag,
+                        modify_datetime = item.modify_datetime,
+                        owner_username = item.owner_username,
+                        delete_ope = (int)item.delete_ope,
+                        update_datetime_card = ToDateTime(item.update_datetime_card),
+                        card_sync_id = item.card_sync_id,
+                        record_datetime1 = item.record_datetime1,
+                        record_datetime2 = item.record_datetime2,
+                        record_subject = item.record_subject,
+                        record_keyword = item.record_keyword,
+                        record_keywordcolor = item.record_keywordcolor,
+                        record_memo = item.record_memo
+                    });
                 }
-                catch (InvalidOperationException e)
-                {
-                    throw e;
-                }
-                catch (ArgumentOutOfRangeException e)
-                {
-                    throw e;
-                }
-                catch (HttpRequestException e)
-                {
-                    throw e;
-                }
+                response.SyncDataCardRecord = syncDataList;
             }
+
+            return response;
         }
 
         /// <summary>
