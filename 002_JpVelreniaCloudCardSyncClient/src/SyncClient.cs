@@ -489,7 +489,6 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     SyncTable_Record.RemoteUrl = dataReader.IsDBNull(8) ? "0" : dataReader.GetString(8);                // 遠隔操作用URL
 
                     // 処理NO
-                    SyncTable_Record.LastSyncDatetimeCard = null;
                     SyncTable_Record.ModifiedFlagCard = false;
                     SyncTable_Record.ConflictFlagCard = false;
 

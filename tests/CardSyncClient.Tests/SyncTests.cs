@@ -159,6 +159,15 @@ namespace CardSyncClient.Tests
             Assert.Equal(4L, Sql(client, "SELECT COUNT(*) FROM RecordTable"));
             Assert.Equal("102", Sql(client, "SELECT SyncTable_Card.SyncID FROM (SyncTable_Record INNER JOIN RecordTable ON SyncTable_Record.ID = RecordTable.ID) INNER JOIN SyncTable_Card ON RecordTable.RecNo = SyncTable_Card.RecNo WHERE SyncTable_Record.SyncID = '502'"));
             Assert.Equal("見積の依頼を受けた", Sql(client, "SELECT [Memo] FROM RecordTable INNER JOIN SyncTable_Record ON RecordTable.ID = SyncTable_Record.ID WHERE SyncID = '501'"));
+
+            // A detail changed in the cloud after the card's last sync takes the cloud's revision.
+            JObject data = JObject.Parse(File.ReadAllText(Server.DataFile));
+            data["records"][0]["revision"] = 3;
+            data["records"][0]["update_datetime_card"] = DateTime.Now.AddSeconds(1).ToString("yyyy/MM/dd HH:mm:ss");
+            File.WriteAllText(Server.DataFile, data.ToString());
+            await Sync(client);
+
+            Assert.Equal("3", Sql(client, "SELECT RevisionID FROM SyncTable_Record WHERE SyncID = '501'"));
         }
 
         [Fact]
