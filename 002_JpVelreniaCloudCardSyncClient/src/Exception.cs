@@ -18,10 +18,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         /// <summary>
-        /// Only the message is passed to the base Exception.
+        /// The message and the inner exception are passed to the base Exception.
         /// </summary>
         public UpperLimitException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -41,10 +41,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         /// <summary>
-        /// Only the message reaches the base Exception.
+        /// The message and the inner exception reach the base Exception.
         /// </summary>
         public DBFileNotFoundException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -64,7 +64,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public JpgFileNotFoundException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -84,7 +84,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public TiffFileNotFoundException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -104,7 +104,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public BinarizationException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -124,7 +124,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public NewVersionException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -144,7 +144,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public EmptyUserException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -164,7 +164,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public EmptySyncTokenException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -184,7 +184,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public ConflictMutexException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -204,7 +204,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public ExistSameCardException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 
@@ -224,7 +224,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         { }
 
         public SkipException(string message, Exception inner)
-            : base(message)
+            : base(message, inner)
         { }
     }
 

@@ -576,7 +576,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
   ")", con);
 
 			// The CardTable insert runs on the connection without the transaction below. A later
-			// SkipException therefore leaves this row in place.
+			// SkipException therefore deletes the card again (DeleteCardAll).
 			temp_command.ExecuteNonQuery();
 
 			/* RecNoを取得 */
@@ -595,7 +595,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 			{
 				// The address and visit inserts are tried up to four times. Each retry rolls back
 				// the previous attempt and waits 5 seconds first. After the fourth failure the
-				// error is logged and SkipException is thrown.
+				// error is logged, the card row deleted and SkipException is thrown.
 				temp_transaction = con.BeginTransaction(IsolationLevel.ReadCommitted);
 
 				//住所1
@@ -681,7 +681,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						z(cardAll.Card.address2.address_2) + ", " +
 						z(cardAll.Card.address2.address_3) + ", " +
 						z(cardAll.Card.address2.address_4) + ", " +
-						cardAll.Card.nameorder + ", " +
+						cardAll.Card.address2.addressorder + ", " +
 						z(cardAll.Card.address2.tel1) + ", " +
 						z(cardAll.Card.address2.tel2) + ", " +
 						z(cardAll.Card.address2.tel3) + ", " +
@@ -1124,6 +1124,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						{
 							Log.Save(e4.ToString());
 							temp_transaction.Rollback();
+							DeleteCardAll(con, RecNo);
 							throw new SkipException();
 						}
 					}
@@ -1186,7 +1187,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 							break;
 					}
 					// These ten inserts are not in the transaction and are not retried. A failure
-					// at mark n leaves marks 1..n-1 written.
+					// at mark n deletes the card with marks 1..n-1 again (catch below).
 					OleDbCommand temp_ext_command = new OleDbCommand(@"INSERT INTO  ExtendFieldCheckTable(
 							RecNo, 
 							ExtFieldNo, 
@@ -1211,6 +1212,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 			/* 失敗したら、処理を戻し */
 			catch (Exception e)
 			{
+				DeleteCardAll(con, RecNo);
 				throw new SkipException();
 			}
 			return RecNo;
@@ -1291,6 +1293,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						string savePath = GetImageFilePath(image_path, "Fore", cardAll.CardExt.imagefname1);
 						Image img = Image.FromStream(cardAll.cardImage.JpgFore);
 						img.Save(savePath);
+						img.Dispose();
 					}
 				}
 				else
@@ -1304,6 +1307,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						// This branch builds the path directly instead of going through
 						// GetImageFilePath, because the name is generated from the clock.
 						img.Save(Path.Combine(image_path, "Fore", cardAll.CardExt.imagefname1));
+						img.Dispose();
 					}
 
 				}
@@ -1325,6 +1329,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						string savePath = GetImageFilePath(image_path, "Back", cardAll.CardExt.imagefname2);
 						Image img = Image.FromStream(cardAll.cardImage.JpgBack);
 						img.Save(savePath);
+						img.Dispose();
 					}
 				}
 				else
@@ -1334,6 +1339,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						cardAll.CardExt.imagefname2 = DateTime.Now.ToString("yyyyMMddHHmmssff");
 						Image img = Image.FromStream(cardAll.cardImage.JpgBack);
 						img.Save(Path.Combine(image_path, "Back", cardAll.CardExt.imagefname2));
+						img.Dispose();
 					}
 				}
 			}
@@ -1421,7 +1427,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 			Func<string, string> spaceConvert = (x =>
 			{
 				//半角空白と全角空白を除去
-				string HalfSpaceText = x.Replace(" ", "").Replace("　", "");
+				string HalfSpaceText = (x ?? "").Replace(" ", "").Replace("　", "");
 				//全角文字を含むかどうかをバイト数で判定
 				if (Encoding.GetEncoding("Shift_JIS").GetByteCount(HalfSpaceText) != HalfSpaceText.Length)
 				{
@@ -1479,11 +1485,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
 			/* 描画する */
 			g.DrawString(cname, fontN,
-			new SolidBrush(Color.Black), RecCN, sf2);
+			Brushes.Black, RecCN, sf2);
 
-			g.DrawString(title, fontCN, new SolidBrush(Color.Black),
+			g.DrawString(title, fontCN, Brushes.Black,
 			RecTitle, sf1);
-			g.DrawString(name, fontTitle, new SolidBrush(Color.Black),
+			g.DrawString(name, fontTitle, Brushes.Black,
 			RecN, sf1);
 
 			//////////URL
@@ -1525,7 +1531,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					// The rows start at y=495 and are 30 high. Their width is width - 55, because
 					// rectY (-30) and the 25 inset are both taken off.
 					RectangleF RecZipAddress = new RectangleF(rectX + 5, url_rectsheight, width + rectY - (rectX + 5), url_height * 2);
-					g.DrawString(zip_address, fontCN, new SolidBrush(Color.Black), RecZipAddress, sf3);
+					g.DrawString(zip_address, fontCN, Brushes.Black, RecZipAddress, sf3);
 					num++;
 				}
 
@@ -1534,7 +1540,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					string tel_fax = CheckText("T E L. ", card.address1.tel1, "    ", "F A X. ", card.address1.fax);
 					RectangleF RecTelFax = new RectangleF(rectX + 5, url_rectsheight + url_height * num, width + rectY - (rectX + 5),
 					url_height);
-					g.DrawString(tel_fax, fontCN, new SolidBrush(Color.Black), RecTelFax, sf3);
+					g.DrawString(tel_fax, fontCN, Brushes.Black, RecTelFax, sf3);
 					num++;
 				}
 
@@ -1543,7 +1549,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					string email = CheckText("Email:", card.address1.email);
 					RectangleF RecEmail = new RectangleF(rectX + 5, url_rectsheight + url_height * num,
 					width + rectY - (rectX + 5), url_height);
-					g.DrawString(email, fontCN, new SolidBrush(Color.Black), RecEmail, sf3);
+					g.DrawString(email, fontCN, Brushes.Black, RecEmail, sf3);
 					num++;
 				}
 
@@ -1556,7 +1562,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						string skype = CheckText("Skype ID:", card.address1.skype);
 						RectangleF RecSkype = new RectangleF(rectX + 5, url_rectsheight + url_height * num,
 						width + rectY - (rectX + 5), url_height);
-						g.DrawString(skype, fontCN, new SolidBrush(Color.Black), RecSkype, sf3);
+						g.DrawString(skype, fontCN, Brushes.Black, RecSkype, sf3);
 					}
 				}
 
@@ -1578,7 +1584,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						card.address2.address_3 +
 						card.address2.address_4);
 					RectangleF RecZipAddress = new RectangleF(rectX + 5, url_rectsheight, width + rectY - (rectX + 5), url_height * 2);
-					g.DrawString(zip_address, fontCN, new SolidBrush(Color.Black), RecZipAddress, sf3);
+					g.DrawString(zip_address, fontCN, Brushes.Black, RecZipAddress, sf3);
 					num++;
 				}
 
@@ -1587,7 +1593,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					string tel_fax = CheckText("T E L. ", card.address2.tel1, "    ", "F A X. ", card.address2.fax);
 					RectangleF RecTelFax = new RectangleF(rectX + 5, url_rectsheight + url_height * num, width + rectY - (rectX + 5),
 					url_height);
-					g.DrawString(tel_fax, fontCN, new SolidBrush(Color.Black), RecTelFax, sf3);
+					g.DrawString(tel_fax, fontCN, Brushes.Black, RecTelFax, sf3);
 					num++;
 				}
 
@@ -1596,7 +1602,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 					string email = CheckText("Email:", card.address2.email);
 					RectangleF RecEmail = new RectangleF(rectX + 5, url_rectsheight + url_height * num,
 					width + rectY - (rectX + 5), url_height);
-					g.DrawString(email, fontCN, new SolidBrush(Color.Black), RecEmail, sf3);
+					g.DrawString(email, fontCN, Brushes.Black, RecEmail, sf3);
 					num++;
 				}
 
@@ -1607,11 +1613,16 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 						string skype = CheckText("Skype ID:", card.address2.skype);
 						RectangleF RecSkype = new RectangleF(rectX + 5, url_rectsheight + url_height * num,
 						width + rectY - (rectX + 5), url_height);
-						g.DrawString(skype, fontCN, new SolidBrush(Color.Black), RecSkype, sf3);
+						g.DrawString(skype, fontCN, Brushes.Black, RecSkype, sf3);
 					}
 				}
 			}
 
+			g.Dispose();
+			backbrush.Dispose();
+			fontCN.Dispose();
+			fontTitle.Dispose();
+			fontN.Dispose();
 			return canvas;
 		}
 
@@ -1766,7 +1777,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 			"LNameR = " + z(cardAll.Card.lnamer) + ", " +
 			"CName = " + z(cardAll.Card.cname) + ", " +
 			"CNameR = " + z(cardAll.Card.cnamer) + ", " +
-			"HcIndexN =" + GetHcIndex(cardAll.Card.lnamer) + ", " +
+			"HcIndexN =" + GetHcIndex(fullname(cardAll.Card.fnamer, cardAll.Card.lnamer, cardAll.Card.nameorder)) + ", " +
 			"HcIndexC =" + GetHcIndex(cardAll.Card.cnamer) + ", " +
 			"NameOrder =" + cardAll.Card.nameorder + ", " +
 			"Prefix = " + z(cardAll.Card.prefix) + ", " +
@@ -2217,6 +2228,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 				cardRecord.record_keyword = getText(0);
 				cardRecord.record_keywordcolor = dataReader.GetInt32(1);
 			}
+			dataReader.Close();
 			return cardRecord;
 		}
 
