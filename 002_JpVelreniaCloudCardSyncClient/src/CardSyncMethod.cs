@@ -749,16 +749,16 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 }
                 catch (Exception e)
                 {
-                    // Errors are only written to the console. On failure the table stays empty and
-                    // the Rows[0] access below throws.
+                    // Errors are written to the console and passed on to the caller.
                     Console.WriteLine(e.Message);
+                    throw;
                 }
             });
 
-            // There must be at least one matching row here. If Fill found none or failed, Rows[0]
-            // throws. Only the first row is used even if both id forms match.
-            byte[] cardinfoblob = (byte[])aDataTable.Rows[0]["CARDINFOBLOB"];
-            byte[] cardimageblob = (byte[])aDataTable.Rows[0]["CARDIMAGEBLOB"];
+            // There must be at least one matching row here. If Fill found none, Rows[0] throws.
+            // Only the first row is used even if both id forms match.
+            byte[] cardinfoblob = aDataTable.Rows[0]["CARDINFOBLOB"] as byte[];
+            byte[] cardimageblob = aDataTable.Rows[0]["CARDIMAGEBLOB"] as byte[];
             
             if (cardinfoblob == null && cardimageblob == null) return cardAll;
 
@@ -777,12 +777,12 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             switch (suffix)
             {
                 case 0:
-                    int front = cardinfoblob.Length;
-                    // Front-side layout: the back part is read from 8 bytes past the end of the
-                    // info blob, and it is FRONTSIZE bytes long. For example, with a 100-byte blob
-                    // and FRONTSIZE 50, backStart is 108, backEnd is 157, and 50 bytes are copied.
+                    int front = info.CARD.FRONTSIZE;
+                    // Front-side layout: the first FRONTSIZE bytes are the front, then the 8-byte
+                    // length written below, then the back to the end of the blob. For example,
+                    // with a 300-byte blob and FRONTSIZE 100, the back is bytes 108 to 299.
                     int backStart = front + 8;
-                    int backEnd = backStart + info.CARD.FRONTSIZE - 1;
+                    int backEnd = cardinfoblob.Length - 1;
 
                     byte[] frontImageBlob = new byte[front];
                     Buffer.BlockCopy(cardinfoblob, 0, frontImageBlob, 0, front);
@@ -793,7 +793,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     CARDIMAGE backImage = null;
                     // The back image is parsed only when its leading bytes pass the "BMP" check.
                     // Otherwise backImage stays null.
-                    if (backImageBlob.Length > 4 && backImageBlob != null && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(3).ToArray()) == "BMP")
+                    if (backImageBlob.Length > 4 && backImageBlob != null && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(6).ToArray()) == "BMP")
                     {
                         backImage = (CARDIMAGE)MyXmlSerializer.MyXmlSerializer.Deserialize(typeof(CARDIMAGE), System.Text.Encoding.Unicode.GetString(backImageBlob));
                     }
@@ -813,14 +813,13 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             bmp += "]]></BMP><PLACE>-0.350000,-0.350000,3.850000,5.350000</PLACE><IMAGEDPI>300,300</IMAGEDPI><VFLIP>1</VFLIP><HFLIP>0</HFLIP><ORIGINALIMAGESIZE>0,0,1732,2407</ORIGINALIMAGESIZE><IMGTRANSMTX>1.000000,0.000000,0.000000,1.000000,0.000000,0.000000</IMGTRANSMTX><COLORMODE>0</COLORMODE><BMPHANDLE>0</BMPHANDLE><TWAIN><HEAD></HEAD><FOOT></FOOT></TWAIN></CARDIMAGE>";
 
                             frontImage.CARDIMAGE.BMP = bmp;
-                            // FRONTSIZE is recomputed from SIZE plus the character count of the
-                            // new BMP string, not its byte count. Readers of this blob slice by
-                            // that value.
-                            info.CARD.FRONTSIZE = info.CARD.SIZE + frontImage.CARDIMAGE.BMP.Length;
+                            // FRONTSIZE is recomputed from SIZE plus the UTF-16 byte count of the
+                            // new BMP string, since readers of this blob slice by that value.
+                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(frontImage.CARDIMAGE.BMP);
                             image = frontImage;
                             var newBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDINFO>(info);
                             var newBackBlob = new byte[] { };
-                            if (backImageBlob != null && backImageBlob.Length >= 4 && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(3).ToArray()) == "BMP")
+                            if (backImageBlob != null && backImageBlob.Length >= 4 && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(6).ToArray()) == "BMP")
                             {
                                 newBackBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDIMAGE>(backImage);
                             }
@@ -865,6 +864,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 catch (Exception e)
                                 {
                                     Console.WriteLine(e.Message);
+                                    throw;
                                 }
                             });
                         }
@@ -888,7 +888,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                         backImageBlob = new byte[backEnd - backStart + 1];
                         Buffer.BlockCopy(cardinfoblob, backStart, backImageBlob, 0, backEnd - backStart + 1);
                         backImage = null;
-                        if (backImageBlob.Length > 4 && backImageBlob != null && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(3).ToArray()) == "BMP")
+                        if (backImageBlob.Length > 4 && backImageBlob != null && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(6).ToArray()) == "BMP")
                         {
                             backImage = (CARDIMAGE)MyXmlSerializer.MyXmlSerializer.Deserialize(typeof(CARDIMAGE), System.Text.Encoding.Unicode.GetString(backImageBlob));
                         }
@@ -903,11 +903,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             bmp += "]]></BMP><PLACE>-0.350000,-0.350000,3.850000,5.350000</PLACE><IMAGEDPI>300,300</IMAGEDPI><VFLIP>1</VFLIP><HFLIP>0</HFLIP><ORIGINALIMAGESIZE>0,0,1732,2407</ORIGINALIMAGESIZE><IMGTRANSMTX>1.000000,0.000000,0.000000,1.000000,0.000000,0.000000</IMGTRANSMTX><COLORMODE>0</COLORMODE><BMPHANDLE>0</BMPHANDLE><TWAIN><HEAD></HEAD><FOOT></FOOT></TWAIN></CARDIMAGE>";
 
                             backImage.CARDIMAGE.BMP = bmp;
-                            info.CARD.FRONTSIZE = info.CARD.SIZE + backImage.CARDIMAGE.BMP.Length;
+                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(backImage.CARDIMAGE.BMP);
                             image = backImage;
                             var newBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDINFO>(info);
                             var newBackBlob = new byte[] { };
-                            if (backImageBlob != null && backImageBlob.Length >= 4 && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(3).ToArray()) == "BMP")
+                            if (backImageBlob != null && backImageBlob.Length >= 4 && System.Text.Encoding.Unicode.GetString(backImageBlob.Take(6).ToArray()) == "BMP")
                             {
                                 newBackBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDIMAGE>(backImage);
                             }
@@ -946,6 +946,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 catch (Exception e)
                                 {
                                     Console.WriteLine(e.Message);
+                                    throw;
                                 }
                             });
                         }
@@ -1024,6 +1025,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             catch (Exception e)
                             {
                                 Console.WriteLine(e.Message);
+                                throw;
                             }
                         });
                     }
@@ -1097,6 +1099,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             catch (Exception e)
                             {
                                 Console.WriteLine(e.Message);
+                                throw;
                             }
                         });
                     }
