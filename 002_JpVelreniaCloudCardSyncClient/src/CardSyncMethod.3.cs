@@ -12,7 +12,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 	/// Static helpers that call the card sync service through the proxy configured in the fields
 	/// below, reusing the caller's session cookies.
 	/// </summary>
-	public class CardSyncMethod
+	public partial class CardSyncMethod
 	{
 		//ベースアドレス
 		public static string baseaddress = "https://cardsync.example/card_sync/";

@@ -37,6 +37,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
               // The front image is drawn from the card data at 1080×653 pixels.
               Bitmap bmp = MainDBConnectionMethod.CreateCardImage(1080, 653, cardAll.Card, 1);
               bmp.Save(imagePath + "\\Fore\\" + cardAll.CardExt.imagefname1, ImageFormat.Jpeg);
+              bmp.Dispose();
               MainDBConnectionMethod.UpdateImagefname1(con, cardAll.CardExt.imagefname1, SyncDBConnectionMethod.GetCardRecNo(con, cardAll.SyncData.sync_id));
           }
           else
@@ -45,6 +46,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
               {
                   Bitmap bmp = MainDBConnectionMethod.CreateCardImage(1080, 653, cardAll.Card, 1);
                   bmp.Save(imagePath + "\\Fore\\" + cardAll.CardExt.imagefname1, ImageFormat.Jpeg);
+                  bmp.Dispose();
                   MainDBConnectionMethod.UpdateImagefname1(con, cardAll.CardExt.imagefname1, SyncDBConnectionMethod.GetCardRecNo(con, cardAll.SyncData.sync_id));
                   // The database names a front image that is missing on disk, so it was
                   // regenerated. The card is marked with correct_status -1.
@@ -58,7 +60,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
           process1.StartInfo.FileName = cmdExe;
           // The converter takes its arguments in this order: image file name, source folder, JPEG
           // output, TIFF output, thumbnail output, rotation.
-          process1.StartInfo.Arguments = QuoteArgument(cardAll.CardExt.imagefname1) + " " + QuoteArgument(imagePath + "Fore") + " " + QuoteArgument(tempFileJpgFore) + " " + QuoteArgument(tempFileTiffFore) + " " + QuoteArgument(tempFileThumFore) + " " + QuoteArgument(cardAll.cardImage.DegreeFore);
+          process1.StartInfo.Arguments = QuoteArgument(cardAll.CardExt.imagefname1) + " " + QuoteArgument(imagePath + "\\Fore") + " " + QuoteArgument(tempFileJpgFore) + " " + QuoteArgument(tempFileTiffFore) + " " + QuoteArgument(tempFileThumFore) + " " + QuoteArgument(cardAll.cardImage.DegreeFore);
           process1.StartInfo.CreateNoWindow = true;
           process1.StartInfo.UseShellExecute = false;
           // Start, wait and dispose must run in this order. The output files can only be checked
@@ -181,7 +183,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                   // 画像変換
                   Process process2 = new Process();
                   process2.StartInfo.FileName = cmdExe;
-                  process2.StartInfo.Arguments = QuoteArgument(cardAll.CardExt.imagefname2) + " " + QuoteArgument(imagePath + "Back") + " " + QuoteArgument(tempFileJpgBack) + " " + QuoteArgument(tempFileTiffBack) + " " + QuoteArgument(tempFileThumBack) + " " + QuoteArgument(cardAll.cardImage.DegreeBack);
+                  process2.StartInfo.Arguments = QuoteArgument(cardAll.CardExt.imagefname2) + " " + QuoteArgument(imagePath + "\\Back") + " " + QuoteArgument(tempFileJpgBack) + " " + QuoteArgument(tempFileTiffBack) + " " + QuoteArgument(tempFileThumBack) + " " + QuoteArgument(cardAll.cardImage.DegreeBack);
                   process2.StartInfo.CreateNoWindow = true;
                   process2.StartInfo.UseShellExecute = false;
                   await Task.Factory.StartNew(() =>

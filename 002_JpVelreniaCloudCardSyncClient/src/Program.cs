@@ -11,9 +11,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
     {
         public async Task<int> exe_sync(CookieContainer cookies, ProgressBar progressBar1, ProgressBar progressBar2,Label label1,Label label2)
         {
-            // Any exception from any step, including network and database calls, is caught and
-            // discarded, so a failure partway leaves local and cloud data half reconciled with no
-            // message shown.
+            // An exception from any step, including network and database calls, closes the shared
+            // connection and goes on to the caller.
             try
             {
                 label1.Text = "ファイルパス作成";
@@ -95,7 +94,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     }
 
                     //カード:メインでソフトを立ち上げた場合(通常の動作)
-                    if (str.RecNo != null)
+                    else if (str.RecNo != null)
                     {
                         this.dbData.loginDB.con.Open();
                         // The value read back here, not str.RecNo, is what RegisterCardRecord and
@@ -177,10 +176,9 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                                 //更新処理
                                 this.dbData.loginDB.con.Open();
-                                // The update targets str.RecNo and str.ID on every iteration, not
-                                // the entry's own sync_id, so each pass overwrites the same local
-                                // card.
-                                MainDBConnectionMethod.UpdateCardRecord(this.dbData.loginDB.con, cardRecord, str.RecNo, str.ID);
+                                // The update targets the entry's own RecNo and ID, read above from
+                                // its sync_id.
+                                MainDBConnectionMethod.UpdateCardRecord(this.dbData.loginDB.con, cardRecord, str2.RecNo, str2.ID);
                                 this.dbData.loginDB.con.Close();
                             }
                         }
@@ -206,7 +204,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                     this.dbData.loginDB.con.Close();
                                     
                                     //同期IDの取り間違い確認
-                                    var data = GetRecordAll(url_getRecord, access_token, str.sync_id);
+                                    var data = GetRecordAll(url_getRecord, access_token, syncdata.sync_id);
 
                                     CardRecord cardRecord = this.ConvertResponseToCardRecord(data, dbData.cardRecord);
 
@@ -308,7 +306,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             }
 
                             //Cloudから全情報持ってきて(ActWithが新規に作った場合)
-                            if (true)
+                            if (str.ID == null)
                             {
                                 //0:Cloudでのレコード削除
                                 //1:レコード新規作成
@@ -317,9 +315,9 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 //Cloudでのレコード追加
                                 str.ID = Register(str, access_token, url_getCard);
 
-                                // Re-registers the card after the record passes and saves a sync
-                                // record with revision_count, which is never changed in this
-                                // method and so is always 0 here.
+                                // Registers a card that still has no cloud ID after the record passes
+                                // and saves a sync record with revision_count, which is never changed
+                                // in this method and so is always 0 here.
                                 SyncTable_Record syncTable_Record = new SyncTable_Record();
 
                                 syncTable_Record.card_sync_id = str.sync_id;
@@ -374,9 +372,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             }
             catch (Exception e)
             {
+                // A call that failed between an Open and its Close left the shared connection open.
+                this.dbData.loginDB.con.Close();
+                throw;
             }
-            // Every path returns 0, so callers cannot tell success from a swallowed failure by
-            // this value.
+            // Reached only when every step succeeded; a failure leaves through the exception.
             return 0;
         }
     }
