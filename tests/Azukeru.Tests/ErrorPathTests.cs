@@ -1,3 +1,5 @@
+using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -9,7 +11,8 @@ using static Azukeru.Tests.Site;
 namespace Azukeru.Tests
 {
     /// <summary>
-    /// The error paths the jobs rest on: the login result, the session check, the folder name, the capacity.
+    /// The error paths the jobs rest on: the login result, the session check, the folder name, the capacity, a
+    /// transfer that fails or is cancelled.
     /// </summary>
     public class ErrorPathTests
     {
@@ -73,6 +76,89 @@ namespace Azukeru.Tests
                 Assert.Equal(unsent, files);
                 Assert.Equal(new[] { "a.txt" }, Directory.GetFiles(site.MyFolder()).Select(Path.GetFileName));
             }
+        }
+
+        [Fact]
+        public void AMissingFileFailsAndStaysUnsent()
+        {
+            using (Site site = new Site())
+            {
+                Main main = site.Start();
+                string missing = Path.Combine(site.Folder, "missing.txt");
+                string[] files = { missing };
+
+                JobTests.Transfer(main, files, new string[0], out object code);
+
+                Assert.Equal(StateList.UNKNOWN, code);
+                Assert.Equal(new[] { missing }, files);
+            }
+        }
+
+        [Fact]
+        public void CancellingTheTransferKeepsTheWindowWithTheUnsentFiles()
+        {
+            using (Site site = new Site(1 << 24))
+            {
+                Main main = site.Start();
+                string[] files = { Path.Combine(site.Folder, "big.bin"), Path.Combine(site.Folder, "c.txt") };
+                File.WriteAllBytes(files[0], new byte[8 << 20]);
+                File.WriteAllBytes(files[1], new byte[10]);
+
+                ClickTransfer(main, files, true);
+
+                Assert.True(main.Visible);
+                Assert.Equal(files[1], Get<string[]>(main, "uploadFiles").Last());
+                main.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AFolderInTheListFailsTheTransferAndKeepsTheWindow()
+        {
+            using (Site site = new Site())
+            {
+                Main main = site.Start();
+                string[] files = { site.Folder, site.Csv };
+
+                string message = ClickTransfer(main, files, false);
+
+                Assert.Equal("転送に失敗しました。(エラーコード: -2)", message);
+                Assert.True(main.Visible);
+                Assert.Equal(new[] { site.Folder, site.Csv }, Get<string[]>(main, "uploadFiles"));
+                main.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Clicks 転送開始 with the files while a timer closes the message boxes (Mono's, which are forms) and,
+        /// with cancel, clicks the transfer dialog's キャンセル once its worker runs. Gives the last message.
+        /// </summary>
+        private static string ClickTransfer(Main main, string[] files, bool cancel)
+        {
+            string message = null;
+            Set(main, "uploadFiles", files);
+            using (Timer timer = new Timer { Interval = 10 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        if (cancel && form is Transfer && Get<BackgroundWorker>(form, "backgroundWorker").IsBusy)
+                        {
+                            Call(form, "cancelButton_Click", null, EventArgs.Empty);
+                        }
+                        else if (form.GetType().Name == "MessageBoxForm")
+                        {
+                            message = Get<string>(form, "msgbox_text");
+                            form.Close();
+                        }
+                    }
+                };
+                timer.Start();
+                Call(main, "transferButton_Click", null, EventArgs.Empty);
+            }
+
+            return message;
         }
     }
 }

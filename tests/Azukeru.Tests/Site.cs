@@ -68,6 +68,7 @@ namespace Azukeru.Tests
         {
             Main main = new Main();
             Set(main, "uploadClient", this.Client);
+            Set(main, "usageInfo", this.Client.GetInstance_UsageInfo());
             Set(main, "uriList", new UriList(0));
             Set(main, "logWriter", new LogWriter(this.Csv, "clientLog.txt"));
             Set(main, "id", "user");

@@ -281,10 +281,18 @@ namespace Azukeru
                 // 既定フォルダがない場合は作る
                 uploadClient.GetInstance_HttpRequestResponse().HTTP_FILE_ID = stackFileID.Peek();
                 ret = uploadClient.CreateFolder(UriList.defaultFolderName);
+                if (ret != StateList.SUCCESS)
+                {
+                    messageOutput.Message(ret, PhaseList.CREATE_FOLDER);
+                }
 
                 // Re-lists the folder found above by name, so the newly created folder can be
                 // found and entered.
                 ret = uploadClient.GetFolderList(false, rootFolderID, "folder");
+                if (ret != StateList.SUCCESS)
+                {
+                    messageOutput.Message(ret, PhaseList.FOLDER_LIST);
+                }
                 folderArrayList = GetFolderInfo();
                 GetSpecifiedFolder(UriList.defaultFolderName, ref defaultFolderID);
             }
@@ -493,7 +501,12 @@ namespace Azukeru
                 // Thumbnails are downloaded one at a time on the UI thread, one request per
                 // folder.
                 ms = new MemoryStream(wc.DownloadData(folderArrayList[i].thumbURL));
-                image[i] = Image.FromStream(ms);
+                // The image list draws its images after ms is disposed, so it gets a copy that no
+                // longer reads the stream.
+                using (Image thumb = Image.FromStream(ms))
+                {
+                    image[i] = new Bitmap(thumb);
+                }
                 folderImageList.Images.Add(image[i]);
                 ms.Dispose();
             }
@@ -1184,6 +1197,7 @@ namespace Azukeru
             {
                 Exception error = transferDialog.Error;
                 logWriter.AddLog(String.Format("エラー: " + error.Message));
+                ret = StateList.UNKNOWN;
                 messageOutput.Message(ret, PhaseList.UPLOAD);
             }
             else if (dialogResult == DialogResult.OK)
@@ -1194,7 +1208,7 @@ namespace Azukeru
             transferDialog.Dispose();
 
             // 処理が成功していれば、メインフォーム閉じる
-            if (ret == StateList.SUCCESS)
+            if (dialogResult == DialogResult.OK && ret == StateList.SUCCESS)
             {
                 // ret is the field last written by the worker. Only a fully successful run closes
                 // the form, and closing logs out in Main_FormClosing.

@@ -16,7 +16,7 @@ namespace Azukeru
         /// <summary>起動引数がない</summary>
         public const int INVALID_COMMAND_PARAM = -1;
 
-        /// <summary>エラーコードのないエラー応答</summary>
+        /// <summary>エラーコードのないエラー応答、読めないファイル、転送処理中の例外</summary>
         public const int UNKNOWN = -2;
 
         /// <summary>通信タイムアウト</summary>

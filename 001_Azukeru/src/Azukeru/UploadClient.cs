@@ -274,6 +274,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -390,6 +392,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -493,6 +497,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -643,6 +649,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -785,6 +793,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -1024,6 +1034,8 @@ namespace Azukeru
 
                             // エラー内容
                             this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                            this.webres.Close();
                         }
                         else if (e.Status == WebExceptionStatus.Timeout)
                         {
@@ -1042,6 +1054,7 @@ namespace Azukeru
                     }
                     else
                     {
+                        e.Response?.Close();
                         retryCount++;
                         // Waits 15 seconds before each retry, so a file that keeps failing blocks
                         // this thread for at least 45 seconds of sleep plus the request timeouts.
@@ -1053,9 +1066,13 @@ namespace Azukeru
                 {
                     this.logWriter.AddLog(string.Format("IOException: {0}\n", e.Message));
 
-                    this.errorCode = StateList.SUCCESS;
+                    this.errorCode = StateList.UNKNOWN;
 
                     return this.errorCode;
+                }
+                finally
+                {
+                    this.fileStream?.Close();
                 }
 
                 break;
@@ -1132,8 +1149,8 @@ namespace Azukeru
 
                 this.reqStream = webreq.GetRequestStream();
                 this.reqStream.Write(byteData, 0, byteData.Length);
+                this.reqStream.Close();
 
-                // The request stream is written but not closed before GetResponse is called.
                 this.webres = (HttpWebResponse)this.webreq.GetResponse();
 
                 // Webリソースのリクエストで、実際にアクセスされたURIを取得する
@@ -1141,6 +1158,7 @@ namespace Azukeru
 
                 // 実行結果を出力(ステータスコード)
                 this.logWriter.AddLog(string.Format("Status Code: HTTP/{0} {1}/{2}", this.webres.ProtocolVersion, (int)this.webres.StatusCode, this.webres.StatusDescription));
+                this.webres.Close();
             }
             catch (WebException e)
             {
@@ -1165,6 +1183,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -1292,6 +1312,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -1386,6 +1408,7 @@ namespace Azukeru
 
                 this.reqStream = webreq.GetRequestStream();
                 this.reqStream.Write(byteData, 0, byteData.Length);
+                this.reqStream.Close();
 
                 this.webres = (HttpWebResponse)this.webreq.GetResponse();
 
@@ -1442,6 +1465,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
@@ -1571,6 +1596,8 @@ namespace Azukeru
 
                     // エラー内容
                     this.logWriter.AddLog(string.Format("Error-String: {0}", this.webres.Headers.Get("X-FBS-Error-String")));
+
+                    this.webres.Close();
                 }
                 else if (e.Status == WebExceptionStatus.Timeout)
                 {
