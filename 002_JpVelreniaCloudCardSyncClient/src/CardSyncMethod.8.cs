@@ -1,4 +1,0 @@
-namespace Jp.Velrenia.Cloud.CardSyncClient {
-    public partial class CardSyncMethod {
-    }
-}
