@@ -41,17 +41,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
     }
 
     /// <summary>
-    /// The XML of one side's image (root element CARDIMAGE). AddImage reaches BMP through a
-    /// CARDIMAGE member, which the class CARDIMAGE cannot declare under its own name, so it
-    /// inherits it from here; the member is the image itself.
+    /// The XML of one side's image (root element CARDIMAGE).
     /// </summary>
-    public class CardImageXml
+    public class CARDIMAGE
     {
         public string BMP { get; set; }
-        public CardImageXml CARDIMAGE { get { return this; } }
-    }
-
-    public class CARDIMAGE : CardImageXml
-    {
     }
 }

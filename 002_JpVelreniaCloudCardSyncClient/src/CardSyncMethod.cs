@@ -736,10 +736,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 string sql = @"SELECT CARDINFOBLOB, CARDIMAGEBLOB FROM M_CARD_INFO WHERE CARDINFOID LIKE @cardinfoid OR CARDINFOID LIKE @cardinfoid2";
 
                 cmd.CommandText = sql;
-                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.card.cardinfoid_for_sync;
+                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.Card.cardinfoid_for_sync;
                 // The id may be stored either bare or wrapped in braces, so both forms are
                 // matched. The same pair of parameters is used by every UPDATE below.
-                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.card.cardinfoid_for_sync + "}";
+                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.Card.cardinfoid_for_sync + "}";
 
                 try
                 {
@@ -802,7 +802,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     // stored front has no BMP yet. An existing image is never replaced.
                     if (info.CARD.FRONTIMAGE != null)
                     {
-                        if (frontImage.CARDIMAGE.BMP == null)
+                        if (frontImage.BMP == null)
                         {
                             var bmpBlob = System.IO.File.ReadAllBytes(imagePath);
                             // The image file bytes are decoded as UTF-16 and placed inside a CDATA
@@ -812,10 +812,10 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             bmp += System.Text.Encoding.Unicode.GetString(bmpBlob);
                             bmp += "]]></BMP><PLACE>-0.350000,-0.350000,3.850000,5.350000</PLACE><IMAGEDPI>300,300</IMAGEDPI><VFLIP>1</VFLIP><HFLIP>0</HFLIP><ORIGINALIMAGESIZE>0,0,1732,2407</ORIGINALIMAGESIZE><IMGTRANSMTX>1.000000,0.000000,0.000000,1.000000,0.000000,0.000000</IMGTRANSMTX><COLORMODE>0</COLORMODE><BMPHANDLE>0</BMPHANDLE><TWAIN><HEAD></HEAD><FOOT></FOOT></TWAIN></CARDIMAGE>";
 
-                            frontImage.CARDIMAGE.BMP = bmp;
+                            frontImage.BMP = bmp;
                             // FRONTSIZE is recomputed from SIZE plus the UTF-16 byte count of the
                             // new BMP string, since readers of this blob slice by that value.
-                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(frontImage.CARDIMAGE.BMP);
+                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(frontImage.BMP);
                             image = frontImage;
                             var newBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDINFO>(info);
                             var newBackBlob = new byte[] { };
@@ -850,8 +850,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                                 cmd.CommandText = sql;
                                 cmd.Parameters.Add("@cardinfoblob", OleDbType.VarBinary, 0).Value = cardinfoblob;
-                                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.card.cardinfoid_for_sync;
-                                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.card.cardinfoid_for_sync + "}";
+                                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.Card.cardinfoid_for_sync;
+                                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.Card.cardinfoid_for_sync + "}";
 
                                 try
                                 {
@@ -895,15 +895,15 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                         // The scanned back image is written only when the stored back has no BMP
                         // yet. An existing back image is kept.
-                        if (backImage.CARDIMAGE.BMP == null)
+                        if (backImage.BMP == null)
                         {
                             var bmpBlob = System.IO.File.ReadAllBytes(imagePath);
                             var bmp = "<?xml version=\"1.0\" encoding=\"UTF-8\" standalone=\"yes\"?><CARDIMAGE><BMP><![CDATA[";
                             bmp += System.Text.Encoding.Unicode.GetString(bmpBlob);
                             bmp += "]]></BMP><PLACE>-0.350000,-0.350000,3.850000,5.350000</PLACE><IMAGEDPI>300,300</IMAGEDPI><VFLIP>1</VFLIP><HFLIP>0</HFLIP><ORIGINALIMAGESIZE>0,0,1732,2407</ORIGINALIMAGESIZE><IMGTRANSMTX>1.000000,0.000000,0.000000,1.000000,0.000000,0.000000</IMGTRANSMTX><COLORMODE>0</COLORMODE><BMPHANDLE>0</BMPHANDLE><TWAIN><HEAD></HEAD><FOOT></FOOT></TWAIN></CARDIMAGE>";
 
-                            backImage.CARDIMAGE.BMP = bmp;
-                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(backImage.CARDIMAGE.BMP);
+                            backImage.BMP = bmp;
+                            info.CARD.FRONTSIZE = info.CARD.SIZE + System.Text.Encoding.Unicode.GetByteCount(backImage.BMP);
                             image = backImage;
                             var newBlob = MyXmlSerializer.MyXmlSerializer.Serialize<CARDINFO>(info);
                             var newBackBlob = new byte[] { };
@@ -934,8 +934,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                                 cmd.CommandText = sql;
                                 cmd.Parameters.Add("@cardinfoblob", OleDbType.VarBinary, 0).Value = cardinfoblob;
-                                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.card.cardinfoid_for_sync;
-                                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.card.cardinfoid_for_sync + "}";
+                                cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.Card.cardinfoid_for_sync;
+                                cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.Card.cardinfoid_for_sync + "}";
 
                                 try
                                 {
@@ -1013,8 +1013,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                             cmd.CommandText = sql;
                             cmd.Parameters.Add("@cardinfoblob", OleDbType.VarBinary, 0).Value = cardinfoblob;
-                            cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.card.cardinfoid_for_sync;
-                            cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.card.cardinfoid_for_sync + "}";
+                            cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.Card.cardinfoid_for_sync;
+                            cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.Card.cardinfoid_for_sync + "}";
 
                             try
                             {
@@ -1087,8 +1087,8 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
                             cmd.CommandText = sql;
                             cmd.Parameters.Add("@cardinfoblob", OleDbType.VarBinary, 0).Value = cardinfoblob;
-                            cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.card.cardinfoid_for_sync;
-                            cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.card.cardinfoid_for_sync + "}";
+                            cmd.Parameters.Add("@cardinfoid", OleDbType.BSTR).Value = cardAll.Card.cardinfoid_for_sync;
+                            cmd.Parameters.Add("@cardinfoid2", OleDbType.BSTR).Value = "{" + cardAll.Card.cardinfoid_for_sync + "}";
 
                             try
                             {

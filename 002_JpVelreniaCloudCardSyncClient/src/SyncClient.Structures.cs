@@ -132,15 +132,6 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public Boolean  ConflictFlag        { get; set; }
         public Boolean  ServerDeleteFlag    { get; set; }
         public Boolean  SyncModifiedFlag    { get; set; }
-
-        /// <summary>
-        /// The names SyncClient uses; each one is the property above without "Card".
-        /// </summary>
-        public DateTime? LastSyncDatetimeCard { get => LastSyncDatetime; set => LastSyncDatetime = value; }
-        public Boolean  ModifiedFlagCard    { get => ModifiedFlag; set => ModifiedFlag = value; }
-        public Int32    CorrectStatusCard   { get => CorrectStatus; set => CorrectStatus = value; }
-        public Boolean  ConflictFlagCard    { get => ConflictFlag; set => ConflictFlag = value; }
-        public Boolean  ServerDeleteFlagCard { get => ServerDeleteFlag; set => ServerDeleteFlag = value; }
         /// <summary>The remote-operation URL (not stored).</summary>
         public string   RemoteUrl           { get; set; }
     }
@@ -167,14 +158,6 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public Boolean  ConflictFlag     { get; set; }
         public Boolean  ServerDeleteFlag { get; set; }
         public Boolean  SyncModifiedFlag { get; set; }
-
-        /// <summary>
-        /// The names SyncClient uses; each one is the property above without "Card".
-        /// </summary>
-        public DateTime? LastSyncDatetimeCard { get => LastSyncDatetime; set => LastSyncDatetime = value; }
-        public Boolean  ModifiedFlagCard { get => ModifiedFlag; set => ModifiedFlag = value; }
-        public Boolean  ConflictFlagCard { get => ConflictFlag; set => ConflictFlag = value; }
-        public Boolean  SyncModifiedFlagCard { get => SyncModifiedFlag; set => SyncModifiedFlag = value; }
         /// <summary>The card's consistency check and remote-operation URL, read with the record (not stored).</summary>
         public Boolean  CorrectStatusCard { get; set; }
         public string   RemoteUrl        { get; set; }

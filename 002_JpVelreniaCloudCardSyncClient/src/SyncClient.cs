@@ -336,11 +336,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                     newSyncTable_Card.RecNo = recNo;
                     newSyncTable_Card.SyncID = syncData.sync_id;
-                    newSyncTable_Card.LastSyncDatetimeCard = newSyncTable_Card.LastModified = DateTime.Now;
-                    newSyncTable_Card.ModifiedFlagCard = false;
-                    newSyncTable_Card.CorrectStatusCard = 1;
-                    newSyncTable_Card.ConflictFlagCard = false;
-                    newSyncTable_Card.ServerDeleteFlagCard = false;
+                    newSyncTable_Card.LastSyncDatetime = newSyncTable_Card.LastModified = DateTime.Now;
+                    newSyncTable_Card.ModifiedFlag = false;
+                    newSyncTable_Card.CorrectStatus = 1;
+                    newSyncTable_Card.ConflictFlag = false;
+                    newSyncTable_Card.ServerDeleteFlag = false;
                     newSyncTable_Card.RevisionID = ((long)syncData.revision).ToString();
                     newSyncTable_Card.RemoteUrl = null;
 
@@ -373,11 +373,11 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                             SyncTable_Card newSyncTable_Card = new SyncTable_Card();
                             newSyncTable_Card.RecNo = recNo;
                             newSyncTable_Card.SyncID = syncData.sync_id;
-                            newSyncTable_Card.LastSyncDatetimeCard = newSyncTable_Card.LastModified = DateTime.Now;
-                            newSyncTable_Card.ModifiedFlagCard = false;
-                            newSyncTable_Card.CorrectStatusCard = 1;
-                            newSyncTable_Card.ConflictFlagCard = false;
-                            newSyncTable_Card.ServerDeleteFlagCard = false;
+                            newSyncTable_Card.LastSyncDatetime = newSyncTable_Card.LastModified = DateTime.Now;
+                            newSyncTable_Card.ModifiedFlag = false;
+                            newSyncTable_Card.CorrectStatus = 1;
+                            newSyncTable_Card.ConflictFlag = false;
+                            newSyncTable_Card.ServerDeleteFlag = false;
                             newSyncTable_Card.RevisionID = ((long)syncData.revision).ToString();
                             newSyncTable_Card.RemoteUrl = null;
 
@@ -406,9 +406,9 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                         return;
                     }
 
-                    // When LastSyncDatetimeCard is null the lifted comparison is false, so a card
+                    // When LastSyncDatetime is null the lifted comparison is false, so a card
                     // that was never synced is not overwritten here.
-                    if (syncData.update_datetime_card > stc.LastSyncDatetimeCard)
+                    if (syncData.update_datetime_card > stc.LastSyncDatetime)
                     {
                         SyncDBConnectionMethod.UpdateSyncTableCard(con, syncData);
 
@@ -473,33 +473,33 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 while (dataReader.Read())
                 {
                     // SyncTableRecord情報取得
-                    SyncTable_Record SyncTable_Record = new SyncTable_Record();
-                    SyncTable_Record.RecNo = dataReader.GetInt32(0);                                                    // カードID
-                    SyncTable_Record.ID = dataReader.GetInt32(1);                                                       // カード明細ID
+                    SyncTable_Record localRecord = new SyncTable_Record();
+                    localRecord.RecNo = dataReader.GetInt32(0);                                                         // カードID
+                    localRecord.ID = dataReader.GetInt32(1);                                                            // カード明細ID
 
-                    SyncTable_Record.SyncID = dataReader.GetString(2);                                                  // クラウドカードID
-                    SyncTable_Record.ModifiedFlagCard = dataReader.GetBoolean(3);                                       // カードデータの更新フラグ
-                    SyncTable_Record.CorrectStatusCard = Convert.ToBoolean(dataReader.GetInt32(4));                     // カードデータの整合性確認
-                    SyncTable_Record.ConflictFlagCard = dataReader.GetBoolean(5);                                       // カードデータの競合検知
+                    localRecord.SyncID = dataReader.GetString(2);                                                       // クラウドカードID
+                    localRecord.ModifiedFlag = dataReader.GetBoolean(3);                                                // カードデータの更新フラグ
+                    localRecord.CorrectStatusCard = Convert.ToBoolean(dataReader.GetInt32(4));                          // カードデータの整合性確認
+                    localRecord.ConflictFlag = dataReader.GetBoolean(5);                                                // カードデータの競合検知
 
-                    SyncTable_Record.RevisionID = dataReader.IsDBNull(6) ? null : dataReader.GetString(6);              // サーバーのRevID
-                    SyncTable_Record.LastSyncDatetimeCard = dataReader.IsDBNull(7) ? (DateTime?)null : dataReader.GetDateTime(7);                     // カードデータの最終同期日時（MDB）
+                    localRecord.RevisionID = dataReader.IsDBNull(6) ? null : dataReader.GetString(6);                   // サーバーのRevID
+                    localRecord.LastSyncDatetime = dataReader.IsDBNull(7) ? (DateTime?)null : dataReader.GetDateTime(7);                              // カードデータの最終同期日時（MDB）
 
                     // A null remote URL is read as "0".
-                    SyncTable_Record.RemoteUrl = dataReader.IsDBNull(8) ? "0" : dataReader.GetString(8);                // 遠隔操作用URL
+                    localRecord.RemoteUrl = dataReader.IsDBNull(8) ? "0" : dataReader.GetString(8);                     // 遠隔操作用URL
 
                     // 処理NO
-                    SyncTable_Record.ModifiedFlagCard = false;
-                    SyncTable_Record.ConflictFlagCard = false;
+                    localRecord.ModifiedFlag = false;
+                    localRecord.ConflictFlag = false;
 
                     if(label1 != null)
                     {
-                        label1.Text = $"カード明細 リストア:{SyncTable_Record.RecNo}";
+                        label1.Text = $"カード明細 リストア:{localRecord.RecNo}";
                         Application.DoEvents();
                     }
                     else
                     {
-                        label2.Text = $"カード明細 リストア:{SyncTable_Record.RecNo}";
+                        label2.Text = $"カード明細 リストア:{localRecord.RecNo}";
                         Application.DoEvents();
                     }
                     
@@ -507,7 +507,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     foreach (SyncDataCardRecord recordSyncData in responseGetCardRecord.SyncDataCardRecord)
                     {
                         // A cloud detail belongs under the card whose cloud id it names.
-                        if (recordSyncData.card_sync_id != SyncTable_Record.SyncID)
+                        if (recordSyncData.card_sync_id != localRecord.SyncID)
                         {
                             continue;
                         }
@@ -522,12 +522,12 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 if (SyncDBConnectionMethod.HasSameCardRecordSyncID(con, recordSyncData.sync_id))
                                 {
                                     //SyncModifiedFlagCardがTRUE場合はクラウドの同期対象フラグを立てる＋LastSyncDateTimeから明細の最新データを取得する
-                                    if (SyncTable_Record.SyncID != null && (bool)SyncTable_Record.SyncModifiedFlagCard)
+                                    if (localRecord.SyncID != null && localRecord.SyncModifiedFlag)
                                     {
                                     }
                                     else
                                     {
-                                        if (SyncTable_Record.SyncID != null && recordSyncData.update_datetime_card > SyncTable_Record.LastSyncDatetimeCard)
+                                        if (localRecord.SyncID != null && recordSyncData.update_datetime_card > localRecord.LastSyncDatetime)
                                         {
                                             SyncDBConnectionMethod.UpdateCardRecordRevisionID(con, recordSyncData.sync_id, (long)recordSyncData.revision);
                                         }
@@ -536,35 +536,35 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 else
                                 {
                                     // クラウドに該当IDのレコードがあるかだけ検索（bool）
-                                    if (MainDBConnectionMethod.GetCardRecord(con, SyncTable_Record.RecNo, SyncTable_Record.ID) != null)
+                                    if (MainDBConnectionMethod.GetCardRecord(con, localRecord.RecNo, localRecord.ID) != null)
                                     {
                                         // When the local detail already exists, its old sync row
                                         // is dropped before the cloud copy is registered under the
                                         // same ID.
-                                        SyncDBConnectionMethod.DeleteSyncTableCardRecord(con, SyncTable_Record.SyncID);
+                                        SyncDBConnectionMethod.DeleteSyncTableCardRecord(con, localRecord.SyncID);
                                     }
 
                                     // 新規登録
                                     CardRecord cardRecord = new CardRecord(recordSyncData);
-                                    int id = MainDBConnectionMethod.RegisterCardRecord(con, cardRecord, SyncTable_Record.RecNo);
+                                    int id = MainDBConnectionMethod.RegisterCardRecord(con, cardRecord, localRecord.RecNo);
 
-                                    SyncDBConnectionMethod.UpdateSyncTableCardRecord(con, recordSyncData, SyncTable_Record.RecNo, SyncTable_Record.ID);
+                                    SyncDBConnectionMethod.UpdateSyncTableCardRecord(con, recordSyncData, localRecord.RecNo, localRecord.ID);
 
-                                    SyncTable_Record syncTable_Record = new SyncTable_Record();
-                                    syncTable_Record.RecNo = SyncTable_Record.RecNo;
-                                    syncTable_Record.SyncID = recordSyncData.sync_id;
+                                    SyncTable_Record newSyncTable_Record = new SyncTable_Record();
+                                    newSyncTable_Record.RecNo = localRecord.RecNo;
+                                    newSyncTable_Record.SyncID = recordSyncData.sync_id;
                                     // These casts throw when the cloud value is null. The inner
                                     // catch then skips just this detail record.
-                                    syncTable_Record.LastSyncDatetimeCard = syncTable_Record.LastModified = (DateTime)recordSyncData.update_datetime_card;
-                                    syncTable_Record.ModifiedFlagCard = false;
-                                    syncTable_Record.CorrectStatusCard = true;
-                                    syncTable_Record.ConflictFlagCard = false;
-                                    syncTable_Record.RevisionID = ((long)recordSyncData.revision).ToString();
-                                    syncTable_Record.RemoteUrl = null;
+                                    newSyncTable_Record.LastSyncDatetime = newSyncTable_Record.LastModified = (DateTime)recordSyncData.update_datetime_card;
+                                    newSyncTable_Record.ModifiedFlag = false;
+                                    newSyncTable_Record.CorrectStatusCard = true;
+                                    newSyncTable_Record.ConflictFlag = false;
+                                    newSyncTable_Record.RevisionID = ((long)recordSyncData.revision).ToString();
+                                    newSyncTable_Record.RemoteUrl = null;
 
                                     // The ID returned by RegisterCardRecord links the new sync row
                                     // to the stored detail.
-                                    SyncDBConnectionMethod.RegisterSyncTable_Record(con, syncTable_Record, id);
+                                    SyncDBConnectionMethod.RegisterSyncTable_Record(con, newSyncTable_Record, id);
                                 }
                             }
                             else

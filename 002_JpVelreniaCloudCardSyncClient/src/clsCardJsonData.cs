@@ -14,7 +14,6 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         public SyncDataCard SyncData { get; set; }
         public Card Card { get; set; }
         public CardExt CardExt { get; set; }
-        public Card card { get { return Card; } }
 
         /// <summary>
         /// Not part of the uploaded XML: XmlSerializer cannot write its MemoryStreams.
