@@ -32,7 +32,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         private static DateTime UNIX_EPOCH = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 
-        static System.Net.Security.RemoteCertificateValidationCallback cr;
+        static System.Net.Security.RemoteCertificateValidationCallback certificateValidationCallback;
 
         /// <summary>
         /// Fetches a new sync id using the session cookies from login. On a 200 response the body

@@ -56,7 +56,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
             syncClient.con.Close();
 
             Hide();
-            await new Component1(message).ShowTaskTrayIcon();
+            await new TaskTrayNotifier(message).ShowTaskTrayIcon();
             Close();
         }
 
@@ -65,7 +65,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         private void cancelButton_Click(object sender, EventArgs e)
         {
-            syncClient._cancelButton = true;
+            syncClient._cancelRequested = true;
             cancelButton.Enabled = false;
         }
 

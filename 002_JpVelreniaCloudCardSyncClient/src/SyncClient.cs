@@ -9,7 +9,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 {
     public partial class SyncClient
     {
-        public bool _cancelButton;
+        public bool _cancelRequested;
         public OleDbConnection con;
         public String DB_path;
         public String DB_pass;
@@ -23,7 +23,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         /// </summary>
         public SyncClient(string DB_path, string DB_pass)
         {
-            _cancelButton = false;
+            _cancelRequested = false;
             UserStatus = new UserStatus() { use_count = 0, max_count = -1 };
 
             this.DB_path = DB_path;
@@ -226,7 +226,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 await Task.Delay(10);
 
                 // キャンセル発生
-                if (_cancelButton)
+                if (_cancelRequested)
                 {
                     // Cancelling only leaves this loop. The steps after it still run.
                     break;
@@ -264,7 +264,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                 await Task.Delay(10);
 
                 // キャンセル発生
-                if (_cancelButton)
+                if (_cancelRequested)
                 {
                     break;
                 }

@@ -281,7 +281,7 @@ namespace CardSyncClient.Tests
             SyncClient client = NewClient("taro@example.com", "", "taro-token");
             // Three cards changed locally, waiting for the upload count.
             Sql(client, "INSERT INTO SyncTable_Card (SyncID, RecNo, LastModified, ModifiedFlag) VALUES ('L1', 0, '2024-05-01', 1), ('L2', 0, '2024-05-01', 1), ('L3', 0, '2024-05-01', 1)");
-            client._cancelButton = true;
+            client._cancelRequested = true;
 
             await Sync(client);
 

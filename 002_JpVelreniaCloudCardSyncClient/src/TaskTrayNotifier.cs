@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace Jp.Velrenia.Cloud.CardSyncClient {
-    public class Component1 : Component {
+    public class TaskTrayNotifier : Component {
 
         /// <summary>
         /// Set by every mouse and balloon handler; it is never reset after construction, so one
@@ -21,7 +21,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient {
         /// コンストラクタ
         /// </summary>
         /// <param name="message">通知メッセージ</param>
-        public Component1( string message ) {
+        public TaskTrayNotifier( string message ) {
             InitializeComponent();
 
             this.The_meishi.BalloonTipText = message;
@@ -32,7 +32,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient {
         /// This overload leaves cancel_flag false by default and keeps the designer's "test"
         /// balloon text.
         /// </summary>
-        public Component1(IContainer container)
+        public TaskTrayNotifier(IContainer container)
         {
             ///
             /// Required for Windows.Forms Class Composition Designer support
@@ -49,7 +49,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient {
             // ShowBalloonTip returns at once, so this await ends right after the balloon is
             // requested; the 10000 ms timeout is only a hint to Windows, and the loop below sets
             // the real lifetime.
-            await Task.Run( () => ct() );
+            await Task.Run( () => ShowBalloonTip() );
 
             // Polls every 100 ms for at most 100 rounds, about 10 seconds in all (100 x 100 ms),
             // ending early once any handler sets cancel_flag.
@@ -149,7 +149,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient {
         /// </summary>
         private void InitializeComponent() {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof( Component1 ));
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof( TaskTrayNotifier ));
             this.The_meishi = new System.Windows.Forms.NotifyIcon( this.components );
             // 
             // The_meishi
@@ -171,7 +171,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient {
             this.The_meishi.MouseUp += new System.Windows.Forms.MouseEventHandler( this.The_meishi_MouseUp );
         }
 
-        private void ct() {
+        private void ShowBalloonTip() {
             // The call is made from a thread-pool thread through Task.Run, not from the UI thread.
             this.The_meishi.ShowBalloonTip( 10000 );
         }
