@@ -156,9 +156,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                         syncdataCard.correct_request = dynamicGetResponse.correct_request;
                         syncdataCard.owner_username = dynamicGetResponse.owner_username;
 
-                        SyncDataCard synccardAll = syncdataCard;
-
-                        return new Response { StatusCode = response.StatusCode, SyncDataCard = synccardAll };
+                        return new Response { StatusCode = response.StatusCode, SyncDataCard = syncdataCard };
                     }
                     else if(response.StatusCode == System.Net.HttpStatusCode.Unauthorized)
                     {

@@ -68,10 +68,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                                 // Only group 1 (the capture: the JSON after the Content-Type
                                 // line) is added, not group 0 (the whole match), so every matched
                                 // part adds one entry to the list, in order.
-                                foreach (Group g in new[] { m.Groups[1] })
-                                {
-                                    ret.Add(g.Value);
-                                }
+                                ret.Add(m.Groups[1].Value);
                                 m = m.NextMatch();
                             }
                             return ret;

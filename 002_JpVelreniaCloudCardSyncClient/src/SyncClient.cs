@@ -116,8 +116,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
         {
             CookieContainer cookies = new CookieContainer();
 
-            var SyncInformationTask = Task.Factory.StartNew(() => GetSyncInformation());
-            var syncInformation = await SyncInformationTask;
+            var syncInformation = await Task.Factory.StartNew(() => GetSyncInformation());
 
             if (syncInformation.GroupName == null || syncInformation.GroupName == "")
             {
@@ -582,9 +581,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
                     }
                 }
             }
-            UserStatus UserStatus_Last = SyncDBConnectionMethod.GetCloudUserInfo(con);
-
-            return;
+            SyncDBConnectionMethod.GetCloudUserInfo(con);
         }
     }
 }

@@ -24,9 +24,7 @@ namespace Jp.Velrenia.Cloud.CardSyncClient
 
             // COUNT comes back from the provider as an Int32, so the direct cast holds. A table
             // with no matching rows yields 0.
-            int result = (int)com.ExecuteScalar();
-
-            return result;
+            return (int)com.ExecuteScalar();
         }
 
         //初期化追加　補正件数表示対応  2016/3/ 14
