@@ -769,8 +769,7 @@ namespace Azukeru
         private void folderListView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
             folderListView.BeginUpdate();
-            int cindex = e.Column;
-            folderListViewItemSorter.Column = cindex;
+            folderListViewItemSorter.Column = e.Column;
             folderListView.Sort();
             folderListView.EndUpdate();
         }
@@ -931,8 +930,7 @@ namespace Azukeru
         private void uploadFileListView_ColumnClick(object sender, ColumnClickEventArgs e)
         {
             uploadFileListView.BeginUpdate();
-            int cindex = e.Column;
-            uploadFileListViewItemSorter.Column = cindex;
+            uploadFileListViewItemSorter.Column = e.Column;
             uploadFileListView.Sort();
             uploadFileListView.EndUpdate();
         }
@@ -1147,7 +1145,7 @@ namespace Azukeru
             if (selectTagList.ShowDialog(this) == DialogResult.OK)
             {
                 // The chosen result replaces the whole text box, including any tags typed before.
-                this.tagTextBox.Text = (string)selectTagList.Result;
+                this.tagTextBox.Text = selectTagList.Result;
             }
         }
         #endregion
@@ -1202,8 +1200,8 @@ namespace Azukeru
             }
             else if (dialogResult == DialogResult.OK)
             {
-                int Result = (int)transferDialog.Result;
-                messageOutput.Message(Result, PhaseList.UPLOAD);
+                int result = (int)transferDialog.Result;
+                messageOutput.Message(result, PhaseList.UPLOAD);
             }
             transferDialog.Dispose();
 
@@ -1253,10 +1251,10 @@ namespace Azukeru
             BackgroundWorker bw = (BackgroundWorker)sender;
             // The argument is an ArrayList whose element 0 is the file array and element 1 the tag
             // array. Both casts depend on that order.
-            ArrayList splitTags = (ArrayList)e.Argument;
+            ArrayList arguments = (ArrayList)e.Argument;
 
-            string[] targetFiles = (string[])splitTags[0];
-            string[] tags = (string[])splitTags[1];
+            string[] targetFiles = (string[])arguments[0];
+            string[] tags = (string[])arguments[1];
 
             logWriter.AddLog(String.Format("filePath: {0}", stackFilePath.Peek()));
             logWriter.AddLog(String.Format("fileID: {0}", stackFileID.Peek()));
@@ -1513,18 +1511,18 @@ namespace Azukeru
         {
             // The return value reports only whether the name was found in folderArrayList. fileID
             // is set as soon as it matches.
-            bool arrayFlag = false;
+            bool found = false;
             for (int i = 0; i < folderArrayList.Count; i++)
             {
                 if (folderArrayList[i].folderName == folderName)
                 {
-                    arrayFlag = true;
+                    found = true;
                     fileID = folderArrayList[i].fileID;
                     // ログインチェック
                     ret = Authenticate();
                     if (ret != StateList.SUCCESS)
                     {
-                        return arrayFlag;
+                        return found;
                     }
                     // The listing is fetched before pushing, so a failed fetch leaves the stacks
                     // unchanged.
@@ -1532,7 +1530,7 @@ namespace Azukeru
                     if (ret != StateList.SUCCESS)
                     {
                         messageOutput.Message(ret, PhaseList.FOLDER_LIST);
-                        return arrayFlag;
+                        return found;
                     }
                     stackFileID.Push(folderArrayList[i].fileID);
                     stackFileName.Push(folderArrayList[i].folderName);
@@ -1547,7 +1545,7 @@ namespace Azukeru
                 }
             }
 
-            return arrayFlag;
+            return found;
         }
         #endregion
 

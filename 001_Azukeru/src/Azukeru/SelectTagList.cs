@@ -13,7 +13,7 @@ namespace Azukeru
         /// <summary>
         /// 選んだタグ名を「,」でつないだ文字列です
         /// </summary>
-        public object Result { get; private set; }
+        public string Result { get; private set; }
 
         public SelectTagList(TagList[] tags)
         {
