@@ -11,8 +11,8 @@ using static Azukeru.Tests.Site;
 namespace Azukeru.Tests
 {
     /// <summary>
-    /// The error paths the jobs rest on: the login result, the session check, the folder name, the capacity, a
-    /// transfer that fails or is cancelled.
+    /// The error paths the uploads and folder moves rest on: the login result, the session check, the folder name, the
+    /// capacity, a transfer that fails or is cancelled.
     /// </summary>
     public class ErrorPathTests
     {

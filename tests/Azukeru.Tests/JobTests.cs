@@ -12,7 +12,7 @@ using static Azukeru.Tests.Site;
 namespace Azukeru.Tests
 {
     /// <summary>
-    /// One test a job of part 001, against the stand-in storage server.
+    /// One test for each thing part 001 does for its user, against the stand-in storage server.
     /// </summary>
     public class JobTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 namespace CardSyncClient.Tests
 {
     /// <summary>
-    /// The card database jobs of the sync, through MainDBConnectionMethod and SyncDBConnectionMethod on a
+    /// The card database work of the sync, through MainDBConnectionMethod and SyncDBConnectionMethod on a
     /// database made from stubs/CardDatabase/schema.sql, and the Jet SQL rules they rest on.
     /// </summary>
     public class CardDatabaseTests

@@ -19,7 +19,7 @@ using Xunit;
 namespace CardSyncClient.Tests
 {
     /// <summary>
-    /// The login, sync and cancel jobs of part 002 as FrmMain joins them (ReconnectAsyncClient, AsyncClient, then
+    /// The login, sync and cancel of part 002 as FrmMain joins them (ReconnectAsyncClient, AsyncClient, then
     /// LogoutGetAsync) against the stand-in card cloud server with stubs/CardCloudServer/sample.json, and their error
     /// paths. The controls need an X display (xvfb-run).
     /// </summary>
